@@ -1,5 +1,4 @@
 using System.Reflection;
-using EFExtensions;
 using System.Data.SqlClient;
 using SoldeVex.ZentaRa.Product.Core.DataComponent;
 using SoldeVex.ZentaRa.Product.Core.BusinessComponent;

@@ -6,14 +6,13 @@ using SoldeVex.ZentaRa.Product.Core.DataComponent;
 using SoldeVex.ZentaRa.Product.Core.DataContract;
 using log4net;
 using SoldeVex.Core.Utility;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 using System.Configuration;
 using System.Data.Common;
 using SoldeVex.ZentaRa.Product.HR.WebComponent.Configuration;
 using SoldeVex.ZentaRa.Product.Core.BusinessComponent;
 using SoldeVex.ZentaRa.Product.HR.WebComponent.Util;
 using SoldeVex.ZentaRa.Product.HR.WebComponent.WebState;
-using System.Data.Objects.SqlClient;
 using SoldeVex.ZentaRa.Product.HR.SQLCLRComponent.SQLUtil;
 using System.Threading;
 using System.Data.OleDb;
@@ -178,7 +177,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     throw new Exception("Time Constraint is configured for each MD Sub in MD Type : " + mdType + ",\nHowever, the MD Sub Configuration does not exist.");
                 }
 
-                md_sub = md_sub_list.Where(x => x.md_sub == keyEntity[mdConf.md_sub_fieldname].ToString()).FirstOrDefault();
+                md_sub = md_sub_list.Where(x => x.mdsub_fieldvalue == keyEntity[mdConf.md_sub_fieldname].ToString()).FirstOrDefault();
 
                 if (md_sub == null)
                 {

@@ -136,7 +136,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
             
             // The new position is written as an Insert. When isMDImpactDeleteORM is set, it is
             // immediately followed by a Delete over the same period.
-            if ((SystUtility.InfotypeMode.Create == itypeMode || itypeMode == SystUtility.InfotypeMode.Update))
+            if ((SystUtility.InfotypeMode.Insert == itypeMode || itypeMode == SystUtility.InfotypeMode.Update))
             {
                 if (!String.IsNullOrEmpty(object_id))
                 {
@@ -213,7 +213,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     string object_id = dataEntity["position"].ToString();
                     string object_id_after = "";
                     bool isMDImpactDeleteORM = false;
-                    if (itypeMode == SystUtility.InfotypeMode.Create || itypeMode == SystUtility.InfotypeMode.Update)
+                    if (itypeMode == SystUtility.InfotypeMode.Insert || itypeMode == SystUtility.InfotypeMode.Update)
                     {
                         if (!string.IsNullOrEmpty(object_id))
                         {

@@ -78,7 +78,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 
             // For New and Delete, any caller-supplied key is discarded and rebuilt from the data
             // record, so the key always matches the data being written.
-            if (itypeMode == SystUtility.InfotypeMode.New || itypeMode == SystUtility.InfotypeMode.Delete)
+            if (itypeMode == SystUtility.InfotypeMode.Insert || itypeMode == SystUtility.InfotypeMode.Delete)
                 keyEntity = SystUtility.ExtractKeyFromDataMType(mdType, dataEntity);
 
             string emp_id = !keyEntity.Keys.Contains("emp_id") ? "" : keyEntity["emp_id"].ToString();

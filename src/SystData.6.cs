@@ -6,8 +6,6 @@ using System.Data.SqlClient;
 using System.Data.Common;
 using SoldeVex.ZentaRa.Product.Core.DataComponent;
 using SoldeVex.ZentaRa.Product.HR.WebComponent.Configuration;
-using System.Web.Configuration;
-using System.Web.Hosting;
 using SoldeVex.ZentaRa.Product.HR.WebComponent.Util;
 using SoldeVex.ZentaRa.Product.Core.DataContract;
 

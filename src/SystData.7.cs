@@ -5,14 +5,11 @@ using System.Web;
 using SoldeVex.ZentaRa.Product.HR.WebComponent.Util;
 using SoldeVex.ZentaRa.Product.Core.DataContract;
 using SoldeVex.ZentaRa.Product.Core.DataComponent;
-using System.Web.Security;
 using SoldeVex.ZentaRa.Product.HR.WebComponent.Configuration;
 using SoldeVex.ZentaRa.Product.HR.WebComponent.WebState;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 using SoldeVex.ZentaRa.Product.Core.BusinessComponent;
 using SoldeVex.Core.Utility;
-using EntityFramework.Extensions;
-using System.Web.Configuration;
 using System.Transactions;
 using SoldeVex.ZentaRa.Product.HR.SQLCLRComponent.SQLUtil;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SoldeVex.ZentaRa.Product.Core.DataComponent;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 using System.Data.OleDb;
 using System.Reflection;
 using System.Data;
@@ -11,7 +11,6 @@ using SoldeVex.ZentaRa.Product.Core.DataContract;
 using SoldeVex.ZentaRa.Product.HR.WebComponent.Util;
 using System.Collections;
 using System.Web;
-using EFExtensions;
 using SoldeVex.ZentaRa.Product.HR.WebComponent.Configuration;
 using SoldeVex.ZentaRa.Product.HR.SQLCLRComponent.SQLUtil;
 using SoldeVex.ZentaRa.Product.HR.WebComponent.WebState;
@@ -19,7 +18,7 @@ using log4net;
 
 namespace SoldeVex.ZentaRa.Product.HR.SysData
 {
-    public class SystData
+    public partial class SystData
     {
         /// <summary>
         /// Adds one record to the table named by entityName inside a read-committed transaction.

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
-using System.Data.EntityClient;
-using System.Data.Objects;
+using System.Data.Entity.Core.EntityClient;
+using System.Data.Entity.Core.Objects;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Reflection;
@@ -15,7 +15,7 @@ using SoldeVex.ZentaRa.Product.HR.WebComponent.Configuration;
 using SoldeVex.ZentaRa.Product.HR.WebComponent.Util;
 using SoldeVex.ZentaRa.Product.HR.WebComponent.WebState;
 using SoldeVex.ZentaRa.Product.HR.SQLCLRComponent.SQLUtil;
-using System.Data.Objects.DataClasses;
+using System.Data.Entity.Core.Objects.DataClasses;
 using System.Reflection.Emit;
 using log4net;
 using System.Data;
@@ -157,7 +157,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 				string _res;
 				_res = ent.hr_cust_md_conf.Where(x => x.md_type == _mdType)
 					.Select(x => x.table_name).FirstOrDefault();
-				return GetPrimaryKey(_res);
+				return GetPrimaryKeyOfTable(_res);
 			}
 		}
 
@@ -644,7 +644,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 					int count;
 					// Sorting descending on seq with a single result returns the row with the
 					// highest seq.
-					object res = SelectDataEntity(ent, entityName, keyForward, "", new Dictionary<string, object>(), addMethod, SortDirection.DESC, true, out count);
+					object res = SelectDataEntity(ent, entityName, keyForward, "", new Dictionary<string, object>(), addMethod, SortDirection.Descending, true, out count);
 
 					PropertyInfo property = res.GetType().GetProperty("seq");
 					var valSeq = Int32.Parse(property.GetValue(res, null).ToString());
@@ -673,7 +673,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 					keyBackward.Remove("end_date");
 					keyBackward.Remove("seq");
 					int count;
-					object res = SelectDataEntity(ent, entityName, keyBackward, "", new Dictionary<string, object>(), addMethod, SortDirection.DESC, true, out count);
+					object res = SelectDataEntity(ent, entityName, keyBackward, "", new Dictionary<string, object>(), addMethod, SortDirection.Descending, true, out count);
 
 					PropertyInfo property = res.GetType().GetProperty("seq");
 					var valSeq = Int32.Parse(property.GetValue(res, null).ToString());
