@@ -43,7 +43,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
             System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
 
             mdConf = ent.hr_cust_md_conf.Where(x => x.landscape == landscape && x.md_type == mdType).FirstOrDefault();
-            entityName = mdConf.table_name;
+            entityName = mdConf?.table_name;
 
             if (itypeMode == SystUtility.InfotypeMode.Insert)
             {
