@@ -25,6 +25,9 @@ namespace SoldeVex.ZentaRa.Product.Core.DataComponent
             : base(new EntityConnection(workspace.Value, new SQLiteConnection(ConnectionString), true), true)
         {
             DefaultContainerName = workspace.Value.GetItems<EntityContainer>(DataSpace.CSpace).Single().Name;
+            // The entities are plain classes that don't report their changes, so changes are
+            // detected before every save, also one made with SaveOptions.None.
+            SavingChanges += (sender, e) => DetectChanges();
         }
 
         private static string ConnectionString

@@ -216,7 +216,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                         // With the flag "1", the stored amount is decrypted before parsing;
                         // otherwise it is parsed as plain text, so the flag must agree with how
                         // the rows were written or decimal.Parse throws.
-                        decimal decrypted_amount = (encry_payroll == "1" ? decimal.Parse(SQLUtil.SDE(exist_amount.amount, "<CLR_KEY>")) : decimal.Parse(exist_amount.amount));
+                        decimal decrypted_amount = (encry_payroll == "1" ? decimal.Parse(SQLUtil.SDE(exist_amount.amount, "ENCRYPTION_KEY_PLACEHOLDER")) : decimal.Parse(exist_amount.amount));
                         // Warns when the new amount is at least double the latest earlier amount,
                         // e.g. previous 1500, input 3000 warns and 2999 does not. A zero input
                         // never warns, and a previous amount of 0 makes every non-zero input warn.
@@ -284,7 +284,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     var exist_amount = checkWage.Where(x => x.start_date.CompareTo(start_date) <= 0 && x.wage_type == wage_type).FirstOrDefault();
                     if (exist_amount != null)
                     {
-                        decimal decrypted_amount = (encry_payroll == "1" ? decimal.Parse(SQLUtil.SDE(exist_amount.amount, "<CLR_KEY>")) : decimal.Parse(exist_amount.amount));
+                        decimal decrypted_amount = (encry_payroll == "1" ? decimal.Parse(SQLUtil.SDE(exist_amount.amount, "ENCRYPTION_KEY_PLACEHOLDER")) : decimal.Parse(exist_amount.amount));
                         if ((((decimal)2) * decrypted_amount <= input_amt) && input_amt != 0)
                         {
                             msg_rs.type = "W";

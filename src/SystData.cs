@@ -204,9 +204,10 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     Dictionary<String, Object> keyValues;
                     List<SystUtility.TableColumnDef> tableCols = SystUtility.GetColumnOfTable(entityName);
                     // Start and limit both 0 mean no paging, so every counted row is built.
-                    // Otherwise the row count is capped at limit. For example, 57 counted rows
-                    // with limit 20 give 20, and 5 with limit 20 give 5.
-                    int countRet = ((start == 0) && (limit == 0)) ? iLimit : (iLimit < limit ? iLimit : limit);
+                    // Otherwise the row count is capped at limit and at the rows left after start.
+                    // For example, 57 counted rows with limit 20 give 20 from start 0 and 17 from
+                    // start 40, and 5 with limit 20 give 5.
+                    int countRet = ((start == 0) && (limit == 0)) ? iLimit : Math.Min(iLimit < limit ? iLimit : limit, countSelect - start);
 
                     for (int i = 0; i < countRet; i++)
                     {
@@ -256,7 +257,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                                 string encAmount = (keyValues["amount"] != null) ? keyValues["amount"].ToString() : "";
                                 if (encAmount != "")
                                 {
-                                    encAmount = SQLUtil.SDE(encAmount, "<ENCRYPTION_KEY>");
+                                    encAmount = SQLUtil.SDE(encAmount, "ENCRYPTION_KEY_PLACEHOLDER");
                                 }
                                 keyValues["amount"] = encAmount;
                             }

@@ -505,7 +505,6 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 						lastId = (long.Parse(_row.last_id) + 1).ToString();
 						lastId = result.Substring(0, result.Length - lastId.Length) + lastId;
 						_ent.Connection.Close();
-						_ent.Dispose();
 						_row.last_id = lastId;
 					}
 			}
