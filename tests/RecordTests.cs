@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,8 +9,6 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
 {
     public class RecordTests : Db
     {
-        private static readonly string Today = DateTime.Today.ToString("yyyyMMdd");
-
         private static Dictionary<string, object> Schedule(string emp, string start, string ws)
         {
             return Dict("landscape", L, "emp_id", emp, "start_date", start, "end_date", "99991231", "ws_type", ws);
