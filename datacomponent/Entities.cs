@@ -400,8 +400,6 @@ namespace SoldeVex.ZentaRa.Product.Core.DataComponent
         public string rel_object { get; set; }
         public int? version { get; set; }
         public int? status { get; set; }
-        public string object_type { get; set; }
-        public string emp_id { get; set; }
         public string user_change { get; set; }
         public string last_change { get; set; }
     }

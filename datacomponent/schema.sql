@@ -409,8 +409,6 @@ CREATE TABLE hr_md_orm_relationship (
     rel_object varchar(10) NULL,
     version int NULL,
     status int NULL,
-    object_type varchar(2) NULL,
-    emp_id varchar(10) NULL,
     user_change varchar(20) NULL,
     last_change varchar(14) NULL,
     PRIMARY KEY (landscape, class, object, rel_dir, rel_type, seq, start_date, end_date)

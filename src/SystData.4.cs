@@ -114,9 +114,9 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
         public static void UpdateRelationEmpToObject(ZentaRaEntities ent, string landscape, string userchange, string emp_id, string s_date, string e_date, SystUtility.InfotypeMode itypeMode, string rel_type, string object_type, string object_id, string object_id_after, string rel_object_type, bool isMDImpactDeleteORM, SolreraResult response, bool forceAction)
         {
             // Loads every relationship row into memory before filtering, because AsEnumerable
-            // moves the Where to the client. Only rows of this relation type, object type and
-            // employee are kept.
-            var listRelation = ent.hr_md_orm_relationship.AsEnumerable().Where(x => x.rel_type == rel_type && x.object_type == object_type && x.emp_id == emp_id
+            // moves the Where to the client. Only rows of this relation type from an object of
+            // this type to the employee (as SaveRelationORM writes them: class, rel_object) are kept.
+            var listRelation = ent.hr_md_orm_relationship.AsEnumerable().Where(x => x.rel_type == rel_type && x.@class == object_type && x.rel_object == emp_id
             ).Select(x => x.@object).ToList();
 
             // Each existing relation is inserted and then deleted over s_date..e_date. This runs

@@ -129,5 +129,15 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
             }
             Assert.Equal("A:P:P7:A:A1:1:20240101:99991231", Rows("SELECT rel_dir, class, object, rel_class, rel_object, seq, start_date, end_date FROM hr_md_orm_relationship WHERE rel_type = '004' AND rel_dir = 'A'"));
         }
+
+        [Fact]
+        public void MovingTheEmployeeEndsTheOldPositionsRelation()
+        {
+            Conf("empmd0002", "hr_md_emp_md0002", "N2");
+            PostAction("UpdateRelationORMRelateToMD");
+            Saved(Mode.Insert, "empmd0002", null, Action("E1", "20240101", "P1", "1"));
+            Saved(Mode.Insert, "empmd0002", null, Action("E1", "20240701", "P2", "1"));
+            Assert.Equal("A:P:P1:E:E1:1:20240101:20240630 A:P:P2:E:E1:1:20240701:99991231 B:E:E1:P:P1:1:20240101:20240630 B:E:E1:P:P2:1:20240701:99991231", Relations());
+        }
     }
 }
