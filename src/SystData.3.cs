@@ -64,9 +64,9 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                 }
 
                 // This flag lets the 0003 branch skip its own reminder rules when 0002 rules
-                // already matched. It is only set in the same call, and each call handles a single
-                // mdType, so when mdType is "empmd0003" it is always false here.
-                bool isNewTaskExists = false;
+                // already matched. The 0002 insert keeps it in the session beside its key and data,
+                // since each call handles a single mdType.
+                bool isNewTaskExists = (bool?)SoldeVex.ZentaRa.Product.HR.WebComponent.WebState.WebState.SessionVars["md0002_newtask"] ?? false;
                 if ((mdType.CompareTo("empmd0002") == 0) && (itypeMode == SystUtility.InfotypeMode.Insert))
                 {
                     // These lookups throw KeyNotFoundException if the saved data lacks one of the
@@ -97,6 +97,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                        && (string.IsNullOrEmpty(x.employee_subtype) || (x.employee_subtype.CompareTo(emp_subtype) == 0))
                        && (string.IsNullOrEmpty(x.job) || (x.job.CompareTo(job) == 0))).ToList();
                     isNewTaskExists = (taskList.AsParallel().Count() == 0) ? false : true;
+                    SoldeVex.ZentaRa.Product.HR.WebComponent.WebState.WebState.SessionVars["md0002_newtask"] = isNewTaskExists;
 
                     foreach (var task in taskList.AsParallel())
                     {
@@ -293,6 +294,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     // unrelated 0003 save.
                     SoldeVex.ZentaRa.Product.HR.WebComponent.WebState.WebState.SessionVars.Remove("md0002_key");
                     SoldeVex.ZentaRa.Product.HR.WebComponent.WebState.WebState.SessionVars.Remove("md0002_data");
+                    SoldeVex.ZentaRa.Product.HR.WebComponent.WebState.WebState.SessionVars.Remove("md0002_newtask");
                 }
 
                 //Loans Repayment Handling in Employee Administration (Action when delete Infotype 0032)

@@ -34,6 +34,11 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
                 "employee_type", "1", "employee_subtype", "A", "job", "J1", "position", position);
         }
 
+        private static Dictionary<string, object> Pay(string emp)
+        {
+            return Dict("landscape", L, "emp_id", emp, "start_date", "20240110", "end_date", "99991231", "pay_industry", "I1", "pay_area", "A1", "pay_class", "C1", "pay_grade", "3");
+        }
+
         private static string Rows(string sql)
         {
             return string.Join(" ", Query(sql).Select(r => string.Join(":", r.Values)));
@@ -50,7 +55,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
             Conf("empmd0006", "hr_md_emp_md0005", "N2", "OM");
             Conf("empmd0032", "hr_md_emp_md0032", "N3");
             PostAction("PostActionAfterMaintainMD");
-            Insert("hr_cust_autofill_reminder", new { md_type = "empmd0002", movement_type = "01", task_type = "WELCOME", start_reminder = 3, end_reminder = 30, date_of_task = 1 });
+            Insert("hr_cust_autofill_reminder", new { md_type = "empmd0002", movement_type = "01", employee_status = "1", task_type = "WELCOME", start_reminder = 3, end_reminder = 30, date_of_task = 1 });
             Insert("hr_cust_autofill_reminder", new { md_type = "empmd0002", movement_type = "01", task_type = "BADGE", job = "J2", start_reminder = 0, end_reminder = 5, date_of_task = 0 });
             Insert("hr_cust_autofill_reminder", new { md_type = "empmd0003", movement_type = "01", task_type = "CONTRACT", start_reminder = 0, end_reminder = 90, date_of_task = 7 });
             Insert("hr_cust_autofill_wagetype", new { md_type = "empmd0004", movement_type = "01", wt_generated = "1000", pay_scale = "3", amount = 5000m });
@@ -61,11 +66,16 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
             Saved(Mode.Insert, "empmd0002", null, Action("E1", "20240110", "P1", "1"));
             Assert.Equal("WELCOME:20240113:20240209:20240111", Rows("SELECT task_type, start_date, end_date, date_of_task FROM hr_md_emp_md0052"));
 
-            Saved(Mode.Insert, "empmd0003", null, Dict("landscape", L, "emp_id", "E1", "start_date", "20240110", "end_date", "99991231",
-                "pay_industry", "I1", "pay_area", "A1", "pay_class", "C1", "pay_grade", "3"));
-            Assert.Equal("CONTRACT:20240110:20240409:20240117 WELCOME:20240113:20240209:20240111", Rows("SELECT task_type, start_date, end_date, date_of_task FROM hr_md_emp_md0052 ORDER BY task_type"));
+            Saved(Mode.Insert, "empmd0003", null, Pay("E1"));
+            Assert.Equal("WELCOME:20240113:20240209:20240111", Rows("SELECT task_type, start_date, end_date, date_of_task FROM hr_md_emp_md0052 ORDER BY task_type"));
             Assert.Equal("1000:20240110:99991231:5000", Rows("SELECT wage_type, start_date, end_date, amount FROM hr_md_emp_md0004"));
             Assert.Equal("2000:20240110:20240131:100", Rows("SELECT wage_type, start_date, end_date, amount FROM hr_md_emp_md0005"));
+
+            // No 0002 rule matches status 2, so the 0003 save makes its own reminder.
+            Saved(Mode.Insert, "empmd0002", null, Action("E2", "20240110", "P2", "2"));
+            Saved(Mode.Insert, "empmd0003", null, Pay("E2"));
+            Assert.Equal("CONTRACT:20240110:20240409:20240117", Rows("SELECT task_type, start_date, end_date, date_of_task FROM hr_md_emp_md0052 WHERE emp_id = 'E2'"));
+            Assert.Equal("1000 2000", Rows("SELECT wage_type FROM hr_md_emp_md0004 WHERE emp_id = 'E2' UNION ALL SELECT wage_type FROM hr_md_emp_md0005 WHERE emp_id = 'E2'"));
 
             foreach (string seq in new[] { "1", "2" })
             {
