@@ -169,6 +169,9 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     timeConstraint = mdConf.timeconstraint;
                 }
 
+                // UpdateUsingTimeconstraint only reports errors, so the response starts as a success.
+                response.message = new MessageResult { code = "", text = "", type = "S" };
+                response.success = true;
                 UpdateUsingTimeconstraint(ent, landscape, userchange, itypeMode, mdType, mdTable, timeConstraint,
                                           "start_date", "end_date", keyEntity, dataEntity, forceAction, ref response);
             }

@@ -139,6 +139,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
             Conf("orm003", "hr_md_orm_relationship", "N2");
             Dictionary<string, object> relation = Dict("landscape", L, "class", "P", "object", "P1", "rel_dir", "A", "rel_type", "003", "seq", 1,
                 "start_date", "20240101", "end_date", "99991231", "rel_class", "E", "rel_object", "E1");
+            response = new SolreraResult();
             using (ZentaRaEntities ent = new ZentaRaEntities())
             {
                 ent.Connection.Open();
@@ -149,6 +150,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
                 }
             }
             Assert.True(response.success, response.message.text);
+            Assert.Equal("S", response.message.type);
             Assert.Equal("E1", Query("SELECT rel_object FROM hr_md_orm_relationship").Single()["rel_object"]);
 
             response = new SolreraResult();
