@@ -101,6 +101,17 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
         }
 
         [Fact]
+        public void TheFirstOrderColumnIsTheMainOrder()
+        {
+            foreach (string[] period in new[] { new[] { "20240101", "P2" }, new[] { "20240201", "P1" }, new[] { "20240301", "P3" }, new[] { "20240401", "P1" }, new[] { "20240501", "P2" } })
+                Insert("hr_md_emp_md0002", new { landscape = L, emp_id = "E1", start_date = period[0], end_date = period[0], position = period[1] });
+            SolreraResult response = new SolreraResult();
+            int count;
+            SystData.SelectEntity("hr_md_emp_md0002", Dict("emp_id", "E1"), true, null, new[] { "position", "start_date" }, SortDirection.Ascending, false, out count, ref response);
+            Assert.Equal("P1:20240201 P1:20240401 P2:20240101 P2:20240501 P3:20240301", string.Join(" ", Rows(response).Select(r => r["position"] + ":" + r["start_date"])));
+        }
+
+        [Fact]
         public void EncryptedAmountsAreStoredCipheredAndReadBackPlain()
         {
             Insert("hr_cu0307", new { landscape = L, pay_param = "ENCRYPTPAYROLL", start_date = "20000101", end_date = "99991231", value = "1" });
