@@ -271,8 +271,10 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     }
                 }
                 // This rejects an entry that starts at or before the working-day end, and also an
-                // entry where the latest absence ends at or before the end of the entry.
-                if ((keyDateStart + lessThanWDEnd).CompareTo(keyDateStart + time_start) >= 0 || SmallerAbsence.CompareTo(keyDateEnd + time_end) <= 0)
+                // entry where the latest absence ends at or before the end of the entry. With no
+                // absence on the day (the block above has returned unless no rule is set), the
+                // absence tests here and below are false.
+                if ((keyDateStart + lessThanWDEnd).CompareTo(keyDateStart + time_start) >= 0 || SmallerAbsence?.CompareTo(keyDateEnd + time_end) <= 0)
                 {
                     if (flagAbsence == "E")
                     {
@@ -287,9 +289,9 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                 }
 
 
-                // OK only when the latest absence end lies at or before both the start and the end
+                // OK only when the latest absence end lies at or after both the start and the end
                 // of the entry.
-                if (SmallerAbsence.CompareTo(keyDateStart + time_start) <= 0 && SmallerAbsence.CompareTo(keyDateEnd + time_end) <= 0)
+                if (SmallerAbsence?.CompareTo(keyDateStart + time_start) >= 0 && SmallerAbsence?.CompareTo(keyDateEnd + time_end) >= 0)
                 {
                     res.Message = "OK";
                 }

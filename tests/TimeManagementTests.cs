@@ -50,6 +50,8 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
             Exec("UPDATE hr_tm_time_collision SET message_type = 'W'");
             msg = Check("empmd0019", Mode.Insert, Y + "0105", Y + "0105", "time_start", "0800", "time_end", "1700");
             Assert.Equal(new[] { "W", "1", " Attendance collision with absence" }, new[] { msg.type, msg.action, msg.text });
+            Exec("UPDATE hr_tm_time_collision SET message_type = 'I'");
+            Assert.Equal("S", Check("empmd0019", Mode.Insert, Y + "0105", Y + "0105", "time_start", "0800", "time_end", "1700").type);
             Assert.Equal("S", Check("empmd0019", Mode.Insert, Y + "0106", Y + "0106", "time_start", "0800", "time_end", "1700").type);
 
             Exec("DELETE FROM base_cust_parameter");
@@ -146,8 +148,11 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
             Assert.Equal("W# Overtime  collision with Working Schedule", Collision(CollisionType.Overtime, Y + "0106", Y + "0106", "1600", "1800"));
             Assert.Equal("OK", Collision(CollisionType.Overtime, Y + "0106", Y + "0106", "1800", "2000"));
             Assert.Equal("OK", Collision(CollisionType.Overtime, Y + "0106", Y + "0106", "2200", "0200", "1"));
+            Assert.Equal("OK", Collision(CollisionType.Overtime, Y + "0108", Y + "0108", "1800", "2000"));
             Rule("0016", "0019", "E");
             Assert.Equal("E# Overtime does not intersect with Attendance", Collision(CollisionType.Overtime, Y + "0108", Y + "0108", "1800", "2000"));
+            Assert.Equal("OK", Collision(CollisionType.Overtime, Y + "0106", Y + "0106", "1800", "2000"));
+            Assert.Equal("E# Overtime does not intersect with Attendance", Collision(CollisionType.Overtime, Y + "0106", Y + "0106", "2000", "2200"));
         }
     }
 }
