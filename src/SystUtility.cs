@@ -357,8 +357,8 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 						dataAdapter.Fill(dt);
 						var columns = dt.Columns.Cast<DataColumn>().ToArray();
 						// Only the first matching catalog row is turned into a
-						// column-name-to-value map.
-						datas = dt.Rows.Cast<DataRow>().Select(r => columns.ToDictionary(c => c.ColumnName, c => r[c])).FirstOrDefault();
+						// column-name-to-value map; with no row the map stays empty.
+						datas = dt.Rows.Cast<DataRow>().Select(r => columns.ToDictionary(c => c.ColumnName, c => r[c])).FirstOrDefault() ?? datas;
 					}
 				}
 			}
@@ -444,8 +444,8 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 			}
 			lastId = (long.Parse(_row.last_id) + 1).ToString();
 			// Pads the incremented counter back to the stored width with leading zeros. For
-			// example, a last_id of "000123" becomes 124, then "000124".
-			lastId = result.Substring(0, result.Length - lastId.Length) + lastId;
+			// example, a last_id of "000123" becomes 124, then "000124", and "999" becomes "1000".
+			lastId = result.Substring(0, Math.Max(0, result.Length - lastId.Length)) + lastId;
 			// With isSpecial the next ID is returned but the stored counter is not advanced, so
 			// repeated special calls return the same ID. Otherwise the new value sits on the
 			// tracked row and is persisted only when the caller's context saves.
@@ -484,7 +484,8 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 						_ent.Connection.Open();
 					}
 					// The highest last_id is read as a string, so rows are compared as text and
-					// equal-width values are required.
+					// equal-width values are required. The next ID is counted from this value, not
+					// from the caller's context, which may hold an older copy of the row.
 					using (System.Data.Common.DbTransaction trans = _ent.Connection.BeginTransaction(IsolationLevel.ReadUncommitted))
 					{
 						var queryMax = _ent.hr_cust_orm_o_catalog
@@ -498,12 +499,12 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 													  select a).FirstOrDefault();
 
 						result = "";
-						for (int j = 0; j < _row.last_id.Length; j++)
+						for (int j = 0; j < queryMax.Length; j++)
 						{
 							result += "0";
 						}
-						lastId = (long.Parse(_row.last_id) + 1).ToString();
-						lastId = result.Substring(0, result.Length - lastId.Length) + lastId;
+						lastId = (long.Parse(queryMax) + 1).ToString();
+						lastId = result.Substring(0, Math.Max(0, result.Length - lastId.Length)) + lastId;
 						_ent.Connection.Close();
 						_row.last_id = lastId;
 					}
@@ -689,6 +690,9 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 			// result, in the order forward then backward.
 			SystData.UpdateUsingTimeconstraint(ent, landscape, userid, infoTypeMode, entityName, entityName, forwardTimeCons, "start_date", "end_date", keyForward, dataForward, forceAction, ref mResultForward);
 			SystData.UpdateUsingTimeconstraint(ent, landscape, userid, infoTypeMode, entityName, entityName, backwardTimeCons, "start_date", "end_date", keyBackward, dataBackward, forceAction, ref mResultBackward);
+			// A failure reported in either direction is handed on to the caller.
+			if (mResultForward.message.type == "E") response = mResultForward;
+			else if (mResultBackward.message.type == "E") response = mResultBackward;
 		}
 
 		
@@ -773,10 +777,10 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 				}
 				uint pr = 0, sc = 0;
 				SystUtility.GetInfo(decVal, ref pr, ref sc);
-				// The check fails when the value has more digits than the column allows, or more
-				// fractional digits than its scale. For example, 123.45 against decimal(4,2) fails
-				// on precision.
-				if ((UInt32)columnDef.precision < pr)
+				// The check fails when the value has more digits than the column allows, more
+				// integer digits than precision less scale, or more fractional digits than its
+				// scale. For example, 123.45 and 123.4 against decimal(4,2) fail on precision.
+				if ((UInt32)columnDef.precision < pr || columnDef.precision - columnDef.scale < (int)pr - (int)sc)
 				{
 					msg.type = "E";
 					msg.text = "Value for Field : " + columnDef.column_name + " has invalid precision.";
@@ -791,12 +795,12 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 				}
 			}
 
-			// Both int and bigint are checked only as 64-bit integers, so an int column accepts
-			// any value that fits in a long.
+			// Both int and bigint are read as 64-bit integers; an int column also needs the value
+			// to fit in 32 bits.
 			if (columnDef.data_type == "int" || columnDef.data_type == "bigint")
 			{
 				long intVal;
-				if (!Int64.TryParse(value.ToString(), out intVal))
+				if (!Int64.TryParse(value.ToString(), out intVal) || (columnDef.data_type == "int" && (intVal < Int32.MinValue || intVal > Int32.MaxValue)))
 				{
 					msg.type = "E";
 					msg.text = "Value for Field : " + columnDef.column_name + " is not a numeric value.";
@@ -833,7 +837,11 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 					var check = CheckColumn(col, val, ref msg);
 					result.message = msg;
 
-					if (!check) return false;
+					if (!check)
+					{
+						result.success = false;
+						return false;
+					}
 				}
 				else
 				{
@@ -873,7 +881,11 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 					var check = CheckColumn(col, val, ref msg);
 					result.message = msg;
 
-					if (!check) return false;
+					if (!check)
+					{
+						result.success = false;
+						return false;
+					}
 				}
 				else
 				{//jika tak ada di data supplied

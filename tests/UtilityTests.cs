@@ -98,6 +98,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
             SystUtility.TableColumnDef number = cols.Single(c => c.column_name == "number");
             Assert.True(SystUtility.CheckColumn(number, "1234567890123.45", ref msg));
             Assert.False(SystUtility.CheckColumn(number, "1234567890123456", ref msg));
+            Assert.False(SystUtility.CheckColumn(number, "12345678901234.5", ref msg));
             Assert.Equal("Value for Field : number has invalid precision.", msg.text);
             Assert.False(SystUtility.CheckColumn(number, "1.234", ref msg));
             Assert.Equal("Value for Field : number has invalid scale.", msg.text);
@@ -156,6 +157,17 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
                 Assert.Equal("000101", SystUtility.GetORMID(ent, L, "P"));
             }
             Assert.Equal("000101", Query("SELECT last_id FROM hr_cust_orm_o_catalog").Single()["last_id"]);
+            // A context that read the counter before another one moved it on still takes the next ID.
+            using (ZentaRaEntities first = new ZentaRaEntities())
+            using (ZentaRaEntities second = new ZentaRaEntities())
+            {
+                Assert.Equal("000102", SystUtility.GetORMID(first, L, "P"));
+                Assert.Equal("000103", SystUtility.GetORMID(second, L, "P"));
+                Assert.Equal("000104", SystUtility.GetORMID(first, L, "P"));
+            }
+            Insert("hr_cust_orm_o_catalog", new { landscape = L, @class = "Q", last_id = "999" });
+            using (ZentaRaEntities ent = new ZentaRaEntities())
+                Assert.Equal("1000", SystUtility.GetORMID(ent, L, "Q"));
 
             Insert("hr_cust_orm_o_catalog", new { landscape = L, @class = "O", last_id = "1", gen_id_executed = true, dll_name_gen_id = "SoldeVex.ZentaRa.Product.HR.SysData.Tests",
                 class_name_gen_id = "SoldeVex.ZentaRa.Product.HR.SysData.Tests.UtilityTests", method_name_gen_id = "NextPositionId" });
