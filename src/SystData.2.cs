@@ -107,7 +107,8 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 
             // Validation plugins run in configured order before any configuration checks or
             // updates. Each one may replace the parameter dictionary, and the next plugin and the
-            // post actions get that replacement.
+            // post actions get that replacement. A plugin that throws stops the update, as a veto
+            // does.
             DataTable dtSPControllerPre = SystUtility.GetDataActionMethod(landscape, "PRE_MD_VALIDATION");
             foreach (DataRow ctlRow in dtSPControllerPre.Rows)
             {
@@ -135,6 +136,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                 catch (Exception ex)
                 {
                     Log.Error(ex.Message, ex);
+                    throw;
                 }
             }
 

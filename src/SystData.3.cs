@@ -315,8 +315,9 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                             && (x.loan_type == ltype) && (x.loan_seq == lseq));
                         // SaveChanges runs after each single delete, so a failure partway through
                         // leaves the earlier deletes committed. Each table has its own try block,
-                        // so a failure in one does not stop cleanup of the others.
-                        foreach (hr_md_emp_md0033 delData in delEmpMD0033)
+                        // so a failure in one does not stop cleanup of the others. The records are
+                        // read in full first, since SaveChanges cannot run while the query is open.
+                        foreach (hr_md_emp_md0033 delData in delEmpMD0033.ToList())
                         {
                             entities.DeleteObject(delData);
                             entities.SaveChanges();
@@ -330,7 +331,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     {
                         IQueryable<hr_md_emp_md0034> delEmpMD0034 = entities.hr_md_emp_md0034.Where(x => (x.landscape == landscape) && (x.emp_id == empid2)
                             && (x.loan_type == ltype) && (x.loan_seq == lseq));
-                        foreach (hr_md_emp_md0034 delData in delEmpMD0034)
+                        foreach (hr_md_emp_md0034 delData in delEmpMD0034.ToList())
                         {
                             entities.DeleteObject(delData);
                             entities.SaveChanges();
@@ -344,7 +345,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     {
                         IQueryable<hr_md_emp_md0035> delEmpMD0035 = entities.hr_md_emp_md0035.Where(x => (x.landscape == landscape) && (x.emp_id == empid2)
                             && (x.loan_type == ltype) && (x.seq == lseq));
-                        foreach (hr_md_emp_md0035 delData in delEmpMD0035)
+                        foreach (hr_md_emp_md0035 delData in delEmpMD0035.ToList())
                         {
                             entities.DeleteObject(delData);
                             entities.SaveChanges();

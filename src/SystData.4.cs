@@ -228,9 +228,8 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                                 {
                                     foreach (var itemp in param_emp_status)
                                     {
-                                        // Compares against only the first character of each val1.
-                                        // A null or empty val1 throws.
-                                        if (employee_status.ToString() == itemp.FirstOrDefault().ToString())
+                                        // Compares against the whole code in each val1.
+                                        if (employee_status.ToString() == itemp)
                                             isMDImpactDeleteORM = true;
                                     }
                                 }

@@ -19,7 +19,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                                                         , string startDatePropKey, string endDatePropKey, Dictionary<string, object> keyEntity
                                                         , Dictionary<string, object> dataEntity, bool forceAction, bool simulate, ref SolreraResult response)
         {
-            ZentaRaEntities db = new ZentaRaEntities();
+            using ZentaRaEntities db = new ZentaRaEntities();
             db.Connection.Open();
             using (var transaction = db.Connection.BeginTransaction(System.Data.IsolationLevel.ReadCommitted))
             {
@@ -185,7 +185,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                                         , Dictionary<string, object> keyEntity, Dictionary<string, object> dataEntity, bool forceAction
                                         , bool simulate, ref SolreraResult response)
         {
-            ZentaRaEntities db = new ZentaRaEntities();
+            using ZentaRaEntities db = new ZentaRaEntities();
             db.Connection.Open();
             using (var transaction = db.Connection.BeginTransaction(System.Data.IsolationLevel.ReadCommitted))
             {

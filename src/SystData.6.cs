@@ -300,9 +300,8 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     if (colEntity.Select(x => x.column_name).Contains("last_change")) dataEntity.Add("last_change", Converter.DatetimeToDateStrDB14(DateTime.Now));
                     if (colEntity.Select(x => x.column_name).Contains("change_by")) dataEntity.Add("change_by", userchange);
                     if (colEntity.Select(x => x.column_name).Contains("change_date")) dataEntity.Add("change_date", Converter.DatetimeToDateStrDB14(DateTime.Now));
-                    // The exception fires only when the start date and the end date both differ
-                    // from the key. A change to only one of the two dates passes this check.
-                    if (keyEntity[startDatePropKey].ToString() != dataEntity[startDatePropKey].ToString() && keyEntity[endDatePropKey].ToString() != dataEntity[endDatePropKey].ToString())
+                    // The exception fires when the start date or the end date differs from the key.
+                    if (keyEntity[startDatePropKey].ToString() != dataEntity[startDatePropKey].ToString() || keyEntity[endDatePropKey].ToString() != dataEntity[endDatePropKey].ToString())
                     {
                         throw new Exception("Key Valid Time of record cannot be changed in update mode.\nTo change the valid time of record, please copy the record and change it.");
                     }
@@ -313,9 +312,9 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     {
                         if (colPK.Select(x => x.column_name).Contains("seq"))
                         {
-                            // The key-not-found path adds seq without removing it first. An
-                            // incoming seq entry would make Dictionary.Add throw an
-                            // ArgumentException.
+                            // As on insert, the first record of the key is given seq 1, in place
+                            // of any seq the caller sent.
+                            dataEntity.Remove("seq");
                             dataEntity.Add("seq", "1");
                         }
                         if (colEntity.Select(x => x.column_name).Contains("created_by")) dataEntity.Add("created_by", userchange);
@@ -589,7 +588,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     if (colEntity.Select(x => x.column_name).Contains("last_change")) dataEntity.Add("last_change", Converter.DatetimeToDateStrDB14(DateTime.Now));
                     if (colEntity.Select(x => x.column_name).Contains("change_by")) dataEntity.Add("change_by", userchange);
                     if (colEntity.Select(x => x.column_name).Contains("change_date")) dataEntity.Add("change_date", Converter.DatetimeToDateStrDB14(DateTime.Now));
-                    if (keyEntity[startDatePropKey].ToString() != dataEntity[startDatePropKey].ToString() && keyEntity[endDatePropKey].ToString() != dataEntity[endDatePropKey].ToString())
+                    if (keyEntity[startDatePropKey].ToString() != dataEntity[startDatePropKey].ToString() || keyEntity[endDatePropKey].ToString() != dataEntity[endDatePropKey].ToString())
                     {
                         throw new Exception("Key Valid Time of record cannot be changed in update mode.\nTo change the valid time of record, please copy the record and change it.");
                     }
@@ -598,6 +597,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     {
                         if (colPK.Select(x => x.column_name).Contains("seq"))
                         {
+                            dataEntity.Remove("seq");
                             dataEntity.Add("seq", "1");
                         }
                         if (colEntity.Select(x => x.column_name).Contains("created_by")) dataEntity.Add("created_by", userchange);

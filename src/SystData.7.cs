@@ -175,7 +175,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 
                     //check pay grade setting
                     var checkPayGrad = ent.hr_md_emp_md0003.Where(x => x.start_date.CompareTo(start_date) <= 0 && x.end_date.CompareTo(end_date) >= 0 &&
-                                                                       x.emp_id == emp_id);
+                                                                       x.landscape == landscape && x.emp_id == emp_id);
 
                     var enable_PayGradBC = ent.base_cust_parameter.Where(k => k.start_date.CompareTo(start_date) <= 0 &&
                                                                             k.end_date.CompareTo(end_date) >= 0 &&

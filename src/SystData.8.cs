@@ -244,6 +244,45 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     return msgRes;
                 }
 
+                // Runs whatever the deduction flag is, and before any quota is deducted, so a
+                // refused Hajj absence takes no quota.
+                if (abs_type == "3800" && itypeMode.ToString() == "Insert")
+                {
+                    // Any earlier 3800 record in landscape "100" blocks a new one, so this type
+                    // can be taken once.
+                    var emp = (from x in ent.hr_md_emp_md0018 where x.landscape == "100" && x.emp_id == emp_id && x.absence_type == "3800" select x).ToList();
+                    if (emp.Count == 0)
+                    {
+                        msgRes.type = "S";
+                    }
+                    else
+                    {
+                        msgRes.text = "You've Been Already Using this Hajj Absence Type";
+                        msgRes.type = "E";
+                        return msgRes;
+                    }
+
+                    //hard code employee first entry date
+                    var empf = (from x in ent.hr_md_emp_md0002 where x.landscape == "100" && x.emp_id == emp_id && x.movement_type == "01" select x.start_date).FirstOrDefault();
+                    // The first-entry date is the start of the employee's movement_type "01"
+                    // record in landscape "100".
+                    var dayz = Converter.DateStrDB8ToDatetime(empf);
+                    var selisih = DateTime.Today - dayz;
+
+                    // Exactly 365 days of service is still refused and 366 passes. Entry on
+                    // 20230101 with today at 20240101 gives 365 days and is refused.
+                    if (selisih.TotalDays <= 365)
+                    {
+                        msgRes.text = "You are NOT allowed to use Hajj Absence type because Haven't work more than 365 Days ";
+                        msgRes.type = "E";
+                        return msgRes;
+                    }
+                    else
+                    {
+                        msgRes.type = "S";
+                    }
+                }
+
                 // The deduction mode is the parameter valid today, not the one valid on the
                 // absence dates. Quota rows are updated and saved inside this validation.
                 var quota_deduction = (from x in ent.base_cust_parameter where x.param == "HR_TM_ABSENCE_DEDUCTION_TYPE" && x.start_date.CompareTo(now8) <= 0 && x.end_date.CompareTo(now8) >= 0 select x.val1).FirstOrDefault();
@@ -326,22 +365,31 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                                     // (count3 >= remaining). With 3 remaining and 5 days, the
                                     // current row becomes 0 and next year's row loses 2. With 3
                                     // remaining and 3 days, the current row becomes 0 and next
-                                    // year loses 0.
+                                    // year loses 0. Days beyond both years' quota are refused.
                                     if (count3 > int.Parse(dataQuota.remaining_quota) - 1)
                                     {
                                         // Next year's quota row is found by shifting both absence
                                         // dates forward one year and requiring a row whose
-                                        // deduction window covers that shifted range.
+                                        // deduction window covers that shifted range. It is
+                                        // looked up and checked before anything is written, so a
+                                        // refused absence leaves both rows as they were.
                                         var cstdateny = Converter.DatetimeToDateStrDB8(BegDate8.AddYears(1));
                                         var cedateny = Converter.DatetimeToDateStrDB8(EndDate8.AddYears(1));
                                         var selisih = count3 - int.Parse(dataQuota.remaining_quota);
                                         try
                                         {
+                                            var qt = (from x in ent.hr_md_emp_md0017 where x.absencetype == quota_type && x.emp_id == emp_id && x.start_deduction.CompareTo(cstdateny) <= 0 && x.end_deduction.CompareTo(cedateny) >= 0 select x).FirstOrDefault();
+                                            var new_qt = int.Parse(qt.remaining_quota) - selisih;
+                                            if (new_qt < 0)
+                                            {
+                                                msgRes.text = "Your Remaining Leave Quota is NOT enough for this absence type";
+                                                msgRes.type = "E";
+                                                return msgRes;
+                                            }
+
                                             dataQuota.remaining_quota = "0";
                                             ent.SaveChanges();
 
-                                            var qt = (from x in ent.hr_md_emp_md0017 where x.absencetype == quota_type && x.emp_id == emp_id && x.start_deduction.CompareTo(cstdateny) <= 0 && x.end_deduction.CompareTo(cedateny) >= 0 select x).FirstOrDefault();
-                                            var new_qt = int.Parse(qt.remaining_quota) - selisih;
                                             qt.remaining_quota = new_qt.ToString();
                                             ent.SaveChanges();
 
@@ -389,6 +437,14 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                         // without the day-type table.
                         var count = (from x in ent.hr_tm_workschedule_calender
                                      where x.workschedule_type == ws_type && x.day_type == "WDAY" && x.country_id == "IDN" && x.datespecified.CompareTo(begda) >= 0 && x.datespecified.CompareTo(endda) <= 0 select x.datespecified).Count();
+
+                        // Without a schedule no day would be counted, so nothing would be deducted.
+                        if (ws_type == null)
+                        {
+                            msgRes.text = "The employee has no work schedule. Please add the work schedule first.";
+                            msgRes.type = "E";
+                            return msgRes;
+                        }
 
                         int counter = 0;
                         if (dataQuota != null)
@@ -470,43 +526,6 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                         dataQuota.remaining_quota = total_min.ToString();
                         ent.SaveChanges();
 
-                        msgRes.type = "S";
-                    }
-                }
-                // Runs whatever the deduction flag is, and after any quota change above has been
-                // saved.
-                if (abs_type == "3800" && itypeMode.ToString() == "Insert")
-                {
-                    // Any earlier 3800 record in landscape "100" blocks a new one, so this type
-                    // can be taken once.
-                    var emp = (from x in ent.hr_md_emp_md0018 where x.landscape == "100" && x.emp_id == emp_id && x.absence_type == "3800" select x).ToList();
-                    if (emp.Count == 0)
-                    {
-                        msgRes.type = "S";
-                    }
-                    else
-                    {
-                        msgRes.text = "You've Been Already Using this Hajj Absence Type";
-                        msgRes.type = "E";
-                        return msgRes;
-                    }
-
-                    //hard code employee first entry date
-                    var empf = (from x in ent.hr_md_emp_md0002 where x.landscape == "100" && x.emp_id == emp_id && x.movement_type == "01" select x.start_date).FirstOrDefault();
-                    // The first-entry date is the start of the employee's movement_type "01"
-                    // record in landscape "100".
-                    var dayz = Converter.DateStrDB8ToDatetime(empf);
-                    var selisih = DateTime.Today - dayz;
-
-                    // Exactly 365 days of service is still refused and 366 passes. Entry on
-                    // 20230101 with today at 20240101 gives 365 days and is refused.
-                    if (selisih.TotalDays <= 365)
-                    {
-                        msgRes.text = "You are NOT allowed to use Hajj Absence type because Haven't work more than 365 Days ";
-                        msgRes.type = "E";
-                    }
-                    else
-                    {
                         msgRes.type = "S";
                     }
                 }
@@ -604,10 +623,10 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                                     ent.SaveChanges();
                                 }
                             }
-                            else if (((remaining != "0")) && remaining2 == "12")
+                            else if ((remaining != "0"))
                             {
-                                // Days go back to the current year only when next year's remaining
-                                // is exactly "12". Any other pairing of values restores nothing.
+                                // This absence borrowed nothing from next year, so its days go
+                                // back to the current year whatever next year's remaining is.
                                 quota_type1.remaining_quota = (Convert.ToInt32(quota_type1.remaining_quota) + count).ToString();
                                 ent.SaveChanges();
                             }
@@ -624,8 +643,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     }
                     else if (quota_deduction == "2")
                     {
-                        // Mode 2 compares with a fixed 12, not with original_quota.
-                        if (Convert.ToInt32(remaining) >= 0 && (Convert.ToInt32(remaining) < 12))
+                        if (Convert.ToInt32(remaining) >= 0 && (Convert.ToInt32(remaining) < Convert.ToInt32(original)))
                         {
                             var total = (Convert.ToInt32(quota_type1.remaining_quota) + count).ToString();
                             quota_type1.remaining_quota = total;

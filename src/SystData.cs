@@ -28,7 +28,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
         public static void AddDataEntity(String entityName, Dictionary<String, Object> dataEntity, ref SolreraResult response, bool forceAction, bool simulate)
         {
             MessageResult errorMessage = new MessageResult();
-            ZentaRaEntities db = new ZentaRaEntities();
+            using ZentaRaEntities db = new ZentaRaEntities();
             db.Connection.Open();
 
             using (System.Data.Common.DbTransaction transaction = db.Connection.BeginTransaction(IsolationLevel.ReadCommitted))
@@ -83,7 +83,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
         public static void UpdateDataEntity(String entityName, Dictionary<String, Object> keyEntity, Dictionary<String, Object> dataEntity, ref SolreraResult response, bool forceAction, bool simulate)
         {
             MessageResult errorMessage = new MessageResult();
-            ZentaRaEntities db = new ZentaRaEntities();
+            using ZentaRaEntities db = new ZentaRaEntities();
             db.Connection.Open();
 
             using (System.Data.Common.DbTransaction transaction = db.Connection.BeginTransaction(IsolationLevel.ReadCommitted))
@@ -128,7 +128,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
         public static void DeleteDataEntity(String entityName, Dictionary<String, Object> keyEntity, ref SolreraResult response, bool forceAction, bool simulate)
         {
             MessageResult errorMessage = new MessageResult();
-            ZentaRaEntities db = new ZentaRaEntities();
+            using ZentaRaEntities db = new ZentaRaEntities();
             db.Connection.Open();
 
             using (System.Data.Common.DbTransaction transaction = db.Connection.BeginTransaction(IsolationLevel.ReadCommitted))
@@ -179,7 +179,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
         public static void SelectEntity(String entityName, Dictionary<String, Object> keyEntity, String addPredicateWhere, Dictionary<String, Object> addWhereParam, bool isGetAllFields, String[] retrievedFields, String[] orderColumns, SortDirection sortDirection, bool isSingle, out int countSelect, int start, int limit, ref SolreraResult response)
         {
             MessageResult errorMessage = new MessageResult();
-            ZentaRaEntities db = new ZentaRaEntities();
+            using ZentaRaEntities db = new ZentaRaEntities();
             db.Connection.Open();
 
             using (System.Data.Common.DbTransaction transaction = db.Connection.BeginTransaction(IsolationLevel.ReadCommitted))
@@ -248,11 +248,11 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                             }
                         }
                         // Only when the app setting EncDataImp is "1", the amount of these two
-                        // tables is converted through SQLUtil.SDE. A null amount becomes an empty
-                        // string and is not converted.
+                        // tables is converted through SQLUtil.SDE, when it was read. A null amount
+                        // becomes an empty string and is not converted.
                         if (SystUtility.GetAppSet("EncDataImp") == "1")
                         {
-                            if (entityName == "hr_md_emp_md0004" || entityName == "hr_md_emp_md0005")
+                            if ((entityName == "hr_md_emp_md0004" || entityName == "hr_md_emp_md0005") && keyValues.ContainsKey("amount"))
                             {
                                 string encAmount = (keyValues["amount"] != null) ? keyValues["amount"].ToString() : "";
                                 if (encAmount != "")

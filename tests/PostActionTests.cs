@@ -132,6 +132,9 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
 
             Saved(Mode.Insert, "empmd0002", null, Action("E3", "20240101", "P3", "9"));
             Assert.DoesNotContain("P3", Relations());
+            Insert("base_cust_parameter", new { param = "EMPSTATTERMINATECODE", val1 = "91", start_date = "20000101", end_date = "99991231" });
+            Saved(Mode.Insert, "empmd0002", null, Action("E4", "20240101", "P4", "91"));
+            Assert.DoesNotContain("P4", Relations());
 
             using (ZentaRaEntities ent = new ZentaRaEntities())
             {

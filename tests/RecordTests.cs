@@ -126,6 +126,9 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
             SystData.SelectEntity("hr_md_emp_md0004", Dict("emp_id", "E1"), true, null, new string[0], SortDirection.Ascending, true, out count, ref response);
             Assert.True(response.success, response.message.text);
             Assert.Equal("1500.00", ((Dictionary<string, object>)response.data)["amount"]);
+            SystData.SelectEntity("hr_md_emp_md0004", Dict("emp_id", "E1"), false, new[] { "wage_type" }, new string[0], SortDirection.Ascending, true, out count, ref response);
+            Assert.True(response.success, response.message.text);
+            Assert.Equal("1000", ((Dictionary<string, object>)response.data)["wage_type"]);
         }
     }
 }

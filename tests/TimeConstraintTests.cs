@@ -12,6 +12,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
     public class TimeConstraintTests : Db
     {
         private static readonly string Today = DateTime.Today.ToString("yyyyMMdd");
+        private const string FixedValidTime = "Key Valid Time of record cannot be changed in update mode.\nTo change the valid time of record, please copy the record and change it.";
 
         private static void Conf(string mdType, string table, string timeconstraint)
         {
@@ -112,6 +113,8 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
             Action("POST_MD_ACTION", 1, "SoldeVex.ZentaRa.Product.HR.SysData", "SystData", "UpdateRetroAndCorrectionStatInEmpStat");
 
             Refused("Refused by empmd0025", Mode.Insert, "empmd0025", null, Schedule("20240101", "20241231", "A"));
+            Exec("UPDATE base_sys_action_method SET method_name = 'Fail' WHERE region_exec = 'PRE_MD_VALIDATION'");
+            Refused("Cannot validate", Mode.Insert, "empmd0025", null, Schedule("20240101", "20241231", "A"));
             Assert.Equal("", Periods());
             Assert.Equal("", Query("SELECT retro_date FROM hr_md_emp_md0015").Single()["retro_date"]);
 
@@ -169,8 +172,8 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
 
             Saved(Mode.Update, "empmd0025", Key("20240301", "20240331"), Schedule("20240301", "20240331", "C"));
             Assert.Equal("20240101-20240229:A 20240301-20240331:C 20240401-99991231:A", Periods());
-            Refused("Key Valid Time of record cannot be changed in update mode.\nTo change the valid time of record, please copy the record and change it.",
-                Mode.Update, "empmd0025", Key("20240301", "20240331"), Schedule("20240302", "20240330", "C"));
+            Refused(FixedValidTime, Mode.Update, "empmd0025", Key("20240301", "20240331"), Schedule("20240302", "20240330", "C"));
+            Refused(FixedValidTime, Mode.Update, "empmd0025", Key("20240301", "20240331"), Schedule("20240301", "20240330", "D"));
 
             Saved(Mode.Delete, "empmd0025", null, Schedule("20240301", "20240331", "C"));
             Assert.Equal("20240101-20240331:A 20240401-99991231:A", Periods());
@@ -180,6 +183,11 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
             Refused("The Records for Data in Time Constraint 1 should be at least left 1 record.", Mode.Delete, "empmd0025", null, Schedule("20240101", "99991231", "A"));
             Refused("For MD Type or MD Sub using Time Constraint 1 cannot be delimited.", Mode.Delimit, "empmd0025", Key("20240101", "99991231"), Schedule("20240101", "99991231", "A"));
             Assert.Equal("20240101-99991231:A", Periods());
+
+            // An update of a key with no record inserts it as the first, with seq 1.
+            Conf("loan1", "hr_md_emp_md0032", "N1");
+            Saved(Mode.Update, "loan1", LoanKey("20240101", "99991231", "7"), Loan("20240101", "99991231", "100", "7"));
+            Assert.Equal("1:20240101-99991231:100", Loans());
         }
 
         [Fact]
@@ -192,6 +200,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
             Assert.Equal("20240101-20240131:A 20240201-20240430:C 20240501-20241231:A", Periods());
 
             Saved(Mode.Update, "empmd0025", Key("20240201", "20240430"), Schedule("20240201", "20240430", "D"));
+            Refused(FixedValidTime, Mode.Update, "empmd0025", Key("20240201", "20240430"), Schedule("20240201", "20240331", "E"));
             Saved(Mode.Delete, "empmd0025", null, Schedule("20240201", "20240430", "D"));
             Assert.Equal("20240101-20240131:A 20240501-20241231:A", Periods());
 
@@ -199,6 +208,10 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
             Saved(Mode.Insert, "empmd0025", null, Schedule("20250101", "99991231", "E"));
             Saved(Mode.Delimit, "empmd0025", Key("20250101", "99991231"), Schedule("20250101", "99991231", "E"));
             Assert.Equal("20240101-20240131:A 20240501-20241231:A 20250101-" + Today + ":E", Periods());
+
+            Conf("loan2", "hr_md_emp_md0032", "N2");
+            Saved(Mode.Update, "loan2", LoanKey("20240101", "99991231", "7"), Loan("20240101", "99991231", "100", "7"));
+            Assert.Equal("1:20240101-99991231:100", Loans());
         }
 
         private static Dictionary<string, object> Loan(string start, string end, string amount, string seq = null)
@@ -274,6 +287,11 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
             response.message.type = "E";
             response.message.text = "Refused by " + parameters["mdType"];
             parameters["response"] = response;
+        }
+
+        public static void Fail(ref Dictionary<string, object> parameters)
+        {
+            throw new Exception("Cannot validate");
         }
     }
 }

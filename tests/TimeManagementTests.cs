@@ -73,6 +73,14 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
             return new object[] { "absence_type", type, "leave_quota", "", "remaining_quota", "" };
         }
 
+        private static void Quota(string mode, string absenceType, string remaining)
+        {
+            Insert("base_cust_parameter", new { param = "HR_TM_ABSENCE_DEDUCTION_TYPE", val1 = mode, start_date = "20000101", end_date = "99991231" });
+            Insert("base_cust_ref_absencetype", new { absencetype = absenceType, quotadeduction = "Y" });
+            Insert("hr_cust_tm_quota_type", new { absence_type = absenceType, quota_type = "Q1" });
+            Insert("hr_md_emp_md0017", new { landscape = L, emp_id = "E1", absencetype = "Q1", start_date = Y + "0101", end_date = Y + "1231", start_deduction = Y + "0101", end_deduction = Y + "1231", original_quota = "12", remaining_quota = remaining });
+        }
+
         private static string Quotas()
         {
             return string.Join(" ", Query("SELECT remaining_quota FROM hr_md_emp_md0017 ORDER BY start_date").Select(r => r["remaining_quota"]));
@@ -84,10 +92,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
         [InlineData("3", "8", "3 12", "8 12")]
         public void QuotaIsDeductedOnInsertAndGivenBackOnDelete(string mode, string remaining, string afterInsert, string afterDelete)
         {
-            Insert("base_cust_parameter", new { param = "HR_TM_ABSENCE_DEDUCTION_TYPE", val1 = mode, start_date = "20000101", end_date = "99991231" });
-            Insert("base_cust_ref_absencetype", new { absencetype = "0100", quotadeduction = "Y" });
-            Insert("hr_cust_tm_quota_type", new { absence_type = "0100", quota_type = "Q1" });
-            Insert("hr_md_emp_md0017", new { landscape = L, emp_id = "E1", absencetype = "Q1", start_date = Y + "0101", end_date = Y + "1231", start_deduction = Y + "0101", end_deduction = Y + "1231", original_quota = "12", remaining_quota = remaining });
+            Quota(mode, "0100", remaining);
             string next = (int.Parse(Y) + 1).ToString();
             Insert("hr_md_emp_md0017", new { landscape = L, emp_id = "E1", absencetype = "Q1", start_date = next + "0101", end_date = next + "1231", start_deduction = next + "0101", end_deduction = next + "1231", original_quota = "12", remaining_quota = "12" });
 
@@ -103,6 +108,27 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
                 Assert.Equal("E", msg.type);
                 Assert.StartsWith("Your Remaining Leave Quota is NOT enough for this absence type and please check", msg.text);
                 Assert.Equal("4 12", Quotas());
+
+                // The days go back up to the original quota, above twelve too.
+                Exec("UPDATE hr_md_emp_md0017 SET original_quota = '20', remaining_quota = '18' WHERE start_date = @p0", Y + "0101");
+                Check("empmd0018", Mode.Insert, Y + "0104", Y + "0110", Absence("0100"));
+                Check("empmd0018", Mode.Delete, Y + "0104", Y + "0110", Absence("0100"));
+                Assert.Equal("18 12", Quotas());
+                Exec("DELETE FROM hr_md_emp_md0025");
+                Assert.Equal("The employee has no work schedule. Please add the work schedule first.", Check("empmd0018", Mode.Insert, Y + "0104", Y + "0110", Absence("0100")).text);
+            }
+            else
+            {
+                // Days not borrowed go back to this year whatever next year's quota holds.
+                Exec("UPDATE hr_md_emp_md0017 SET remaining_quota = '8'");
+                Check("empmd0018", Mode.Insert, Y + "0104", Y + "0110", Absence("0100"));
+                Check("empmd0018", Mode.Delete, Y + "0104", Y + "0110", Absence("0100"));
+                Assert.Equal("8 8", Quotas());
+                // With no quota next year to borrow from, the absence is refused and the quota stays.
+                Exec("DELETE FROM hr_md_emp_md0017 WHERE start_date <> @p0", Y + "0101");
+                Exec("UPDATE hr_md_emp_md0017 SET remaining_quota = '3'");
+                Assert.Equal("Your Remaining Quota Next Year Has Not Been Created", Check("empmd0018", Mode.Insert, Y + "0104", Y + "0110", Absence("0100")).text);
+                Assert.Equal("3", Quotas());
             }
         }
 
@@ -120,6 +146,10 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
 
             Insert("hr_md_emp_md0002", new { landscape = L, emp_id = "E1", start_date = DateTime.Today.AddDays(-365).ToString("yyyyMMdd"), end_date = "99991231", movement_type = "01" });
             Assert.StartsWith("You are NOT allowed to use Hajj Absence type", Check("empmd0018", Mode.Insert, Y + "0201", Y + "0201", Absence("3800")).text);
+            // A refused Hajj absence takes no quota.
+            Quota("3", "3800", "12");
+            Assert.StartsWith("You are NOT allowed to use Hajj Absence type", Check("empmd0018", Mode.Insert, Y + "0105", Y + "0105", Absence("3800")).text);
+            Assert.Equal("12", Quotas());
             Exec("UPDATE hr_md_emp_md0002 SET start_date = @p0", DateTime.Today.AddDays(-366).ToString("yyyyMMdd"));
             Assert.Equal("S", Check("empmd0018", Mode.Insert, Y + "0201", Y + "0201", Absence("3800")).type);
             Insert("hr_md_emp_md0018", new { landscape = L, emp_id = "E1", absence_type = "3800", start_date = Y + "0201", end_date = Y + "0201" });
