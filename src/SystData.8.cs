@@ -623,7 +623,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                                     ent.SaveChanges();
                                 }
                             }
-                            else if ((remaining != "0"))
+                            else if (remaining != "0")
                             {
                                 // This absence borrowed nothing from next year, so its days go
                                 // back to the current year whatever next year's remaining is.
