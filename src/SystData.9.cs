@@ -316,13 +316,17 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                 if (flag.ToLower() == "work")
                 {
                     // Both sides are compared as fourteen-digit numbers, which orders them the
-                    // same way as the DateTime values. A collision is counted only when the start
-                    // or the end of the entry falls inside the inclusive working window.
+                    // same way as the DateTime values. A collision is counted when the start or
+                    // the end of the entry falls inside the inclusive working window, or when the
+                    // entry covers the whole window.
                     if (Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(workingTimeStart)) <= Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(inputTimeStart_DateTime))
                         && Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(workingTimeEnd)) >= Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(inputTimeStart_DateTime))
                         ||
                         Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(workingTimeStart)) <= Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(inputTimeEnd_DateTime))
                         && Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(workingTimeEnd)) >= Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(inputTimeEnd_DateTime))
+                        ||
+                        Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(inputTimeStart_DateTime)) <= Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(workingTimeStart))
+                        && Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(inputTimeEnd_DateTime)) >= Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(workingTimeEnd))
                         )
                     {
                         // This reads the same rule ("0016" against "0018") used for the md0018

@@ -176,6 +176,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData.Tests
             Assert.Equal("E# Overtime collision with Absence", Collision(CollisionType.Overtime, Y + "0105", Y + "0105", "1800", "2000"));
             Exec("UPDATE hr_tm_time_collision SET message_type = 'W' WHERE time_event = '0016'");
             Assert.Equal("W# Overtime  collision with Working Schedule", Collision(CollisionType.Overtime, Y + "0106", Y + "0106", "1600", "1800"));
+            Assert.Equal("W# Overtime  collision with Working Schedule", Collision(CollisionType.Overtime, Y + "0106", Y + "0106", "0700", "1800"));
             Assert.Equal("OK", Collision(CollisionType.Overtime, Y + "0106", Y + "0106", "1800", "2000"));
             Assert.Equal("OK", Collision(CollisionType.Overtime, Y + "0106", Y + "0106", "2200", "0200", "1"));
             Assert.Equal("OK", Collision(CollisionType.Overtime, Y + "0108", Y + "0108", "1800", "2000"));
