@@ -220,7 +220,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                         // Warns when the new amount is at least double the latest earlier amount,
                         // e.g. previous 1500, input 3000 warns and 2999 does not. A zero input
                         // never warns, and a previous amount of 0 makes every non-zero input warn.
-                        if ((((decimal)2) * decrypted_amount <= input_amt) && input_amt != 0)
+                        if ((2 * decrypted_amount <= input_amt) && input_amt != 0)
                         {
                             msg_rs.type = "W";
                             msg_rs.action = "1";
@@ -285,7 +285,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     if (exist_amount != null)
                     {
                         decimal decrypted_amount = (encry_payroll == "1" ? decimal.Parse(SQLUtil.SDE(exist_amount.amount, "ENCRYPTION_KEY_PLACEHOLDER")) : decimal.Parse(exist_amount.amount));
-                        if ((((decimal)2) * decrypted_amount <= input_amt) && input_amt != 0)
+                        if ((2 * decrypted_amount <= input_amt) && input_amt != 0)
                         {
                             msg_rs.type = "W";
                             msg_rs.action = "1";

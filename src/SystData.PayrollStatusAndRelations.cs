@@ -97,8 +97,8 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
             e_date = String.IsNullOrEmpty(e_date) ? "" : e_date;
 
             ZentaRaEntities ent = parameters.ContainsKey("ent") ? (ZentaRaEntities)parameters["ent"] : null;
-            // Defaults to the InfotypeMode whose value is 0 when "itypeMode" is missing.
-            SystUtility.InfotypeMode itypeMode = (SystUtility.InfotypeMode)(parameters.ContainsKey("itypeMode") ? (int)(SystUtility.InfotypeMode)parameters["itypeMode"] : 0);
+            // Defaults to Insert when "itypeMode" is missing.
+            SystUtility.InfotypeMode itypeMode = parameters.ContainsKey("itypeMode") ? (SystUtility.InfotypeMode)parameters["itypeMode"] : SystUtility.InfotypeMode.Insert;
             bool forceAction = parameters.ContainsKey("forceAction") ? (bool)parameters["forceAction"] : false;
             bool simulate = parameters.ContainsKey("simulate") ? (bool)parameters["simulate"] : false;
             Dictionary<string, object> keyEntity = parameters.ContainsKey("keyEntity") ? (Dictionary<string, object>)parameters["keyEntity"] : new Dictionary<string, object>();

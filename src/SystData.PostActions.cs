@@ -35,8 +35,8 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
             startDate = String.IsNullOrEmpty(startDate) ? "" : startDate;
             endDate = String.IsNullOrEmpty(endDate) ? "" : endDate;
             ZentaRaEntities entities = parameters.ContainsKey("ent") ? (ZentaRaEntities)parameters["ent"] : null;
-            SystUtility.InfotypeMode itypeMode = (SystUtility.InfotypeMode)(parameters.ContainsKey("itypeMode") ?
-                (int)((SystUtility.InfotypeMode)parameters["itypeMode"]) : (int)(SystUtility.InfotypeMode.Insert));
+            SystUtility.InfotypeMode itypeMode = parameters.ContainsKey("itypeMode") ?
+                (SystUtility.InfotypeMode)parameters["itypeMode"] : SystUtility.InfotypeMode.Insert;
             bool forceAction = parameters.ContainsKey("forceAction") ? (bool)parameters["forceAction"] : false;
             bool simulate = parameters.ContainsKey("simulate") ? (bool)parameters["simulate"] : false;
             Dictionary<string, object> keyEntity = parameters.ContainsKey("keyEntity") ? (Dictionary<string, object>)parameters["keyEntity"] : new Dictionary<string, object>();
