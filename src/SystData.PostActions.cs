@@ -101,7 +101,6 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 
                     foreach (var task in taskList.AsParallel())
                     {
-                        hr_cust_autofill_reminder data = task;
                         // One pair of dictionaries is reused across iterations, so it must be
                         // cleared first. Otherwise keys from the previous task would leak into
                         // this insert.
@@ -113,17 +112,17 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                         // The reminder dates are offsets in days from the 0002 start date. For
                         // example, a start of 20240110 with start_reminder 3 and end_reminder 30
                         // gives 20240113 and 20240209.
-                        ukey[startDatePropKey] = udata[startDatePropKey] = Converter.DatetimeToDateStrDB8(DateData.AddDays(data.start_reminder));
-                        ukey[endDatePropKey] = udata[endDatePropKey] = Converter.DatetimeToDateStrDB8(DateData.AddDays(data.end_reminder));
+                        ukey[startDatePropKey] = udata[startDatePropKey] = Converter.DatetimeToDateStrDB8(DateData.AddDays(task.start_reminder));
+                        ukey[endDatePropKey] = udata[endDatePropKey] = Converter.DatetimeToDateStrDB8(DateData.AddDays(task.end_reminder));
 
-                        udata["date_of_task"] = Converter.DatetimeToDateStrDB8(DateData.AddDays(data.date_of_task));
-                        udata["task_type"] = data.task_type;
-                        udata["task_status"] = data.task_status;
-                        udata["remark"] = data.remark;
-                        udata["pic1"] = data.pic1;
-                        udata["pic2"] = data.pic2;
-                        udata["pic3"] = data.pic3;
-                        udata["pic4"] = data.pic4;
+                        udata["date_of_task"] = Converter.DatetimeToDateStrDB8(DateData.AddDays(task.date_of_task));
+                        udata["task_type"] = task.task_type;
+                        udata["task_status"] = task.task_status;
+                        udata["remark"] = task.remark;
+                        udata["pic1"] = task.pic1;
+                        udata["pic2"] = task.pic2;
+                        udata["pic3"] = task.pic3;
+                        udata["pic4"] = task.pic4;
                         udata["user_change"] = userChange;
                         udata["last_change"] = Converter.DatetimeToDateStrDB14(DateTime.Now);
 
@@ -195,23 +194,22 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 
                             foreach (var task in taskList.AsParallel())
                             {
-                                hr_cust_autofill_reminder task_data = task;
                                 ukey.Clear();
                                 udata.Clear();
 
                                 ukey["landscape"] = udata["landscape"] = landscape;
                                 ukey["emp_id"] = udata["emp_id"] = empid;
-                                ukey[startDatePropKey] = udata[startDatePropKey] = Converter.DatetimeToDateStrDB8(DateData.AddDays(task_data.start_reminder));
-                                ukey[endDatePropKey] = udata[endDatePropKey] = Converter.DatetimeToDateStrDB8(DateData.AddDays(task_data.end_reminder));
+                                ukey[startDatePropKey] = udata[startDatePropKey] = Converter.DatetimeToDateStrDB8(DateData.AddDays(task.start_reminder));
+                                ukey[endDatePropKey] = udata[endDatePropKey] = Converter.DatetimeToDateStrDB8(DateData.AddDays(task.end_reminder));
 
-                                udata["date_of_task"] = Converter.DatetimeToDateStrDB8(DateData.AddDays(task_data.date_of_task));
-                                udata["task_type"] = task_data.task_type;
-                                udata["task_status"] = task_data.task_status;
-                                udata["remark"] = task_data.remark;
-                                udata["pic1"] = task_data.pic1;
-                                udata["pic2"] = task_data.pic2;
-                                udata["pic3"] = task_data.pic3;
-                                udata["pic4"] = task_data.pic4;
+                                udata["date_of_task"] = Converter.DatetimeToDateStrDB8(DateData.AddDays(task.date_of_task));
+                                udata["task_type"] = task.task_type;
+                                udata["task_status"] = task.task_status;
+                                udata["remark"] = task.remark;
+                                udata["pic1"] = task.pic1;
+                                udata["pic2"] = task.pic2;
+                                udata["pic3"] = task.pic3;
+                                udata["pic4"] = task.pic4;
                                 udata["user_change"] = userChange;
                                 udata["last_change"] = Converter.DatetimeToDateStrDB14(DateTime.Now);
                                 try

@@ -187,8 +187,6 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                 try
                 {
                     Assembly asm = Assembly.Load("SoldeVex.ZentaRa.Product.Core.DataComponent");
-                    
-                    Type dbEntities = db.GetType();
                     // entityName must equal a class name in the DataComponent namespace. If it
                     // does not, this yields null, MakeGenericMethod below throws, and the catch
                     // reports the error.

@@ -156,10 +156,6 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     }
                     else
                     {
-                        System.Reflection.Assembly sa = System.Reflection.Assembly.Load("SoldeVex.ZentaRa.Product.Core.DataComponent");
-                        Type t = ent.GetType();
-                        Type tt = sa.GetType("SoldeVex.ZentaRa.Product.Core.DataComponent." + entityName);
-
                         // *** NOTE : data A =/= data B --> Pengecekan kesamaan data
                         // (Data A belongs to [Start Date , End Date]) && (Data B belongs to [Start Date , End Date])
 
@@ -344,7 +340,6 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                 #region delete
                 if (itypeMode == SystUtility.InfotypeMode.Delete)
                 {
-                    string[] includes = new string[] { };
                     string whereExpression = "";
                     var mapParam = new Dictionary<string, object>();
 
@@ -476,10 +471,6 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     }
                     else
                     {
-                        System.Reflection.Assembly sa = System.Reflection.Assembly.Load("SoldeVex.ZentaRa.Product.Core.DataComponent");
-                        Type t = ent.GetType();
-                        Type tt = sa.GetType("SoldeVex.ZentaRa.Product.Core.DataComponent." + entityName);
-
                         // *** NOTE : data A =/= data B --> Pengecekan kesamaan data
                         // (Data A belongs to [Start Date , End Date]) && (Data B belongs to [Start Date , End Date])
 
@@ -622,7 +613,6 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                 #region delete
                 if (itypeMode == SystUtility.InfotypeMode.Delete)
                 {
-                    string[] includes = new string[] { };
                     var records = SystUtility.SelectDataEntity(ent, entityName, keyEntity, "", new Dictionary<string, object>(), new string[] { },
                                                                 SortDirection.Ascending, true, out resultCount);
                     // Under N2, deleting a key that does not exist does nothing. Unlike N1, no
@@ -669,9 +659,8 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 
                         // The active record is re-added with today as its end date, which closes
                         // it from today onward. The start date and the payload stay as they were.
-                        String datelh = Converter.DatetimeToDateStrDB8(DateTime.Today);
                         PropertyInfo propInfoEndDate = objDel.GetType().GetProperty(endDatePropKey);
-                        propInfoEndDate.SetValue(objDel, datelh, null);
+                        propInfoEndDate.SetValue(objDel, Converter.DatetimeToDateStrDB8(DateTime.Today), null);
 
                         SystUtility.AddDataEntity(ent, entityName, objDel);
                     }
@@ -728,9 +717,6 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     }
                     else
                     {
-                        System.Reflection.Assembly sa = System.Reflection.Assembly.Load("SoldeVex.ZentaRa.Product.Core.DataComponent");
-                        Type t = ent.GetType();
-                        Type tt = sa.GetType("SoldeVex.ZentaRa.Product.Core.DataComponent." + entityName);
                         string[] includes = new string[] { "seq" };
                         // Records are sorted by seq descending so that the highest existing seq
                         // comes first. The new record takes the next number, for example 3 when
@@ -788,7 +774,6 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                 #region delete
                 if (itypeMode == SystUtility.InfotypeMode.Delete)
                 {
-                    string[] includes = new string[] { };
                     keyEntity.Add(startDatePropKey, keyStartDate);
                     keyEntity.Add(endDatePropKey, keyEndDate);
                     // The delete matches the exact key including seq and both dates.
@@ -881,9 +866,6 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     }
                     else
                     {
-                        System.Reflection.Assembly sa = System.Reflection.Assembly.Load("SoldeVex.ZentaRa.Product.Core.DataComponent");
-                        Type t = ent.GetType();
-                        Type tt = sa.GetType("SoldeVex.ZentaRa.Product.Core.DataComponent." + entityName);
                         string[] includes = new string[] { };
                         var last = SystUtility.SelectDataEntity(ent, entityName, keyEntity, "", new Dictionary<string, object>(), includes, SortDirection.Descending, true, out resultCount);
                         // resultCount is checked instead of last being null. The delete runs only
@@ -912,7 +894,6 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 
                 if (itypeMode == SystUtility.InfotypeMode.Delete)
                 {
-                    string[] includes = new string[] { };
                     var records = SystUtility.SelectDataEntity(ent, entityName, keyEntity, "", new Dictionary<string, object>(), new string[] { },
                                                                 SortDirection.Ascending, true, out resultCount);
                     SystUtility.DeleteSingleDataEntity(ent, entityName, records);

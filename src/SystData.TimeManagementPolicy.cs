@@ -163,7 +163,6 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                 var tyear = begda.Substring(0, 4);
                 var emp_id = keyEntity["emp_id"].ToString();
                 var today8 = Converter.DatetimeToDateStrDB8(DateTime.Today);
-                var today = Converter.DateStrDB8ToDatetime(today8);
                 var tyeary = today8.Substring(0, 4);
 
                 var overtime = (from x in ent.hr_md_emp_md0025 where x.emp_id == emp_id && x.start_date.CompareTo(begda) <= 0 && x.end_date.CompareTo(endda) >= 0 select x.ws_type).FirstOrDefault();

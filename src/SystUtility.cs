@@ -108,7 +108,6 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 		
 		private static string GetSystemParam(string param, string landscape)
 		{
-			String todayDay = Converter.DatetimeToDateStrDB8(DateTime.Today);
 			using (ZentaRaEntities ent = new ZentaRaEntities())
 			{
 				// The parameter name matches regardless of case, and the first match wins.
@@ -1050,7 +1049,6 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 		{
 
 			Assembly entityDLL = Assembly.Load(@"SoldeVex.ZentaRa.Product.Core.DataComponent");
-			Type entCtx = ent.GetType();
 			Type ent2 = entityDLL.GetType("SoldeVex.ZentaRa.Product.Core.DataComponent." + entityName);
 
 			
@@ -1107,8 +1105,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 
 			MethodInfo counter = typeof(Enumerable).GetMethods().Where(x => x.Name == "Count").First().MakeGenericMethod(ent2);
 			var res = counter.Invoke(null, new object[] { hasil2 });
-			int count = Int32.Parse(res.ToString());
-			return count;
+			return Int32.Parse(res.ToString());
 		}
 
 		
@@ -1144,9 +1141,6 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 			Type entCtx = ent.GetType();
 			Type ent2 = entityDLL.GetType("SoldeVex.ZentaRa.Product.Core.DataComponent." + entityName);
 
-			List<SystUtility.TableColumnDef> cols = GetColumnOfTable(entityName);
-
-			
 			PropertyInfo entPInfo = entCtx.GetProperty(entityName);
 			var entDInfo = entPInfo.GetValue(ent, null);
 			Type entDataSetType = entPInfo.PropertyType;
@@ -1194,10 +1188,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 			}
 
 			MethodInfo unConditionalWhereMethod = entDataSetType.GetMethods().Where(x => x.Name == "Where" && !x.IsGenericMethod).First();
-			var hasil2 = unConditionalWhereMethod.Invoke(entDInfo, new object[] { predicate, paramList1.ToArray() });
-
-
-			var queryResult = hasil2;
+			var queryResult = unConditionalWhereMethod.Invoke(entDInfo, new object[] { predicate, paramList1.ToArray() });
 
 			// Each order column is applied in turn through OrderNumeric, with one sort direction
 			// for all columns.
@@ -1205,8 +1196,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 			{
 				MethodInfo orderNumericMethod = (typeof(IEnumerableOrderExtension)).GetMethod("OrderNumeric");
 				var orderNumericMethodConstructed = orderNumericMethod.MakeGenericMethod(ent2);
-				var resultOrderNumeric = orderNumericMethodConstructed.Invoke(null, new object[] { queryResult, orderColumns[s], sortDirection, isNumericSort });
-				queryResult = resultOrderNumeric;
+				queryResult = orderNumericMethodConstructed.Invoke(null, new object[] { queryResult, orderColumns[s], sortDirection, isNumericSort });
 			}
 
 			MethodInfo counter = typeof(Enumerable).GetMethods().Where(x => x.Name == "Count").First().MakeGenericMethod(ent2);
@@ -1223,8 +1213,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 				// matches.
 				countSelect = 1;
 				MethodInfo firstMethod = typeof(Enumerable).GetMethods().Where(x => x.Name == "First").First().MakeGenericMethod(ent2);
-				var resfirstMethod = firstMethod.Invoke(null, new object[] { queryResult });
-				return resfirstMethod;
+				return firstMethod.Invoke(null, new object[] { queryResult });
 			}
 			else
 			{
@@ -1234,17 +1223,14 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 				if (start != 0 || limit != 0)
 				{
 					MethodInfo skipMethod = typeof(Enumerable).GetMethods().Where(x => x.Name == "Skip").First().MakeGenericMethod(ent2);
-					var resSkip = skipMethod.Invoke(null, new object[] { queryResult, start });
-					queryResult = resSkip;
+					queryResult = skipMethod.Invoke(null, new object[] { queryResult, start });
 					MethodInfo takeMethod = typeof(Enumerable).GetMethods().Where(x => x.Name == "Take").First().MakeGenericMethod(ent2);
-					var resTake = takeMethod.Invoke(null, new object[] { queryResult, limit });
-					queryResult = resTake;
+					queryResult = takeMethod.Invoke(null, new object[] { queryResult, limit });
 				}
 
 				MethodInfo tolistMethod =
 					typeof(Enumerable).GetMethods().Where(x => x.Name == "ToList").First().MakeGenericMethod(ent2);
-				var resfirstMethod2 = tolistMethod.Invoke(null, new object[] { queryResult });
-				return resfirstMethod2;
+				return tolistMethod.Invoke(null, new object[] { queryResult });
 			}
 		}
 		/// <summary>
@@ -1253,8 +1239,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 		public static string GetHash(string st)
 		{
 			var cryptography = new Cryptography();
-			string hash = cryptography.Hash(st);
-			return hash;
+			return cryptography.Hash(st);
 		}
 
 		
