@@ -178,7 +178,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                         // The flag passed here is false, unlike the neighbour lookups. The result
                         // is handed to DeleteDataEntity rather than DeleteSingleDataEntity, so
                         // every record inside the range is removed and replaced by dataEntity.
-                        var ei = SystUtility.SelectDataEntity(ent, entityName, keyEntity, whereExpression, mapParam, includes, SortDirection.Ascending, false, out resultCount);
+                        var recordsInside = SystUtility.SelectDataEntity(ent, entityName, keyEntity, whereExpression, mapParam, includes, SortDirection.Ascending, false, out resultCount);
                         #endregion
                         #region Extract Left Data record
                         whereExpression = " it." + startDatePropKey + " < @start_date_data_updated " +
@@ -187,7 +187,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                         mapParam.Add("start_date_data_updated", dataEntity[startDatePropKey]);
                         // Records are sorted by start date descending so that the latest
                         // straddling record is taken as the left neighbour.
-                        var ej = SystUtility.SelectDataEntity(ent, entityName, keyEntity, whereExpression, mapParam, new string[] { startDatePropKey }, SortDirection.Descending, true, out resultCount);
+                        var leftRecord = SystUtility.SelectDataEntity(ent, entityName, keyEntity, whereExpression, mapParam, new string[] { startDatePropKey }, SortDirection.Descending, true, out resultCount);
                         #endregion
                         #region Extract Right Data record
                         whereExpression = " it." + endDatePropKey + " > @end_date_data_updated " +
@@ -196,49 +196,49 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                         mapParam.Add("end_date_data_updated", dataEntity[endDatePropKey]);
                         // Records are sorted by start date ascending so that the earliest
                         // straddling record is taken as the right neighbour.
-                        var ek = SystUtility.SelectDataEntity(ent, entityName, keyEntity, whereExpression, mapParam, new string[] { startDatePropKey }, SortDirection.Ascending, true, out resultCount);
+                        var rightRecord = SystUtility.SelectDataEntity(ent, entityName, keyEntity, whereExpression, mapParam, new string[] { startDatePropKey }, SortDirection.Ascending, true, out resultCount);
                         #endregion
                         #region Deletion of 1 record
-                        // Delete : ei
-                        if (ei != null)
+                        // Delete : recordsInside
+                        if (recordsInside != null)
                         {
-                            SystUtility.DeleteDataEntity(ent, entityName, ei);
+                            SystUtility.DeleteDataEntity(ent, entityName, recordsInside);
                         }
-                        // Delete : ej
-                        if (ej != null)
+                        // Delete : leftRecord
+                        if (leftRecord != null)
                         {
                             // Each neighbour is copied before it is deleted and then re-added with
                             // changed dates. The date columns take part in the key matching used
                             // by the select and delete calls, so the trimmed row has to go in as a
                             // new entity.
-                            var ciL = Utilities.CreateDuplication(ej);
-                            PropertyInfo propInfoUserChangeL = ciL.GetType().GetProperty("user_change");
-                            PropertyInfo propInfoLastChangeL = ciL.GetType().GetProperty("last_change");
-                            propInfoUserChangeL.SetValue(ciL, userchange, null);
+                            var leftCopy = Utilities.CreateDuplication(leftRecord);
+                            PropertyInfo propInfoUserChangeL = leftCopy.GetType().GetProperty("user_change");
+                            PropertyInfo propInfoLastChangeL = leftCopy.GetType().GetProperty("last_change");
+                            propInfoUserChangeL.SetValue(leftCopy, userchange, null);
                             // The neighbour copies assume the entity has user_change and
                             // last_change properties, because these setters are not null-checked
                             // the way the delimit paths are.
-                            propInfoLastChangeL.SetValue(ciL, Converter.DatetimeToDateStrDB14(DateTime.Now), null);
+                            propInfoLastChangeL.SetValue(leftCopy, Converter.DatetimeToDateStrDB14(DateTime.Now), null);
 
-                            SystUtility.DeleteSingleDataEntity(ent, entityName, ej);
+                            SystUtility.DeleteSingleDataEntity(ent, entityName, leftRecord);
                             // The left neighbour keeps its start date and now ends the day before
                             // the new record starts. For example, a new start of 20240310 gives
                             // the neighbour an end date of 20240309, so the two ranges touch
                             // without overlapping.
                             DateTime newDateTimeEndDateL = Converter.DateStrDB8ToDatetime(dataEntity[startDatePropKey].ToString()).AddDays(-1);
-                            PropertyInfo propInfoEndDateL = ciL.GetType().GetProperty(endDatePropKey);
-                            propInfoEndDateL.SetValue(ciL, Converter.DatetimeToDateStrDB8(newDateTimeEndDateL), null);
+                            PropertyInfo propInfoEndDateL = leftCopy.GetType().GetProperty(endDatePropKey);
+                            propInfoEndDateL.SetValue(leftCopy, Converter.DatetimeToDateStrDB8(newDateTimeEndDateL), null);
 
-                            SystUtility.AddDataEntity(ent, entityName, ciL);
+                            SystUtility.AddDataEntity(ent, entityName, leftCopy);
                         }
-                        // Delete : ek
-                        if (ek != null)
+                        // Delete : rightRecord
+                        if (rightRecord != null)
                         {
-                            var ciR = Utilities.CreateDuplication(ek);
-                            PropertyInfo propInfoUserChangeR = ciR.GetType().GetProperty("user_change");
-                            PropertyInfo propInfoLastChangeR = ciR.GetType().GetProperty("last_change");
-                            propInfoUserChangeR.SetValue(ciR, userchange, null);
-                            propInfoLastChangeR.SetValue(ciR, Converter.DatetimeToDateStrDB14(DateTime.Now), null);
+                            var rightCopy = Utilities.CreateDuplication(rightRecord);
+                            PropertyInfo propInfoUserChangeR = rightCopy.GetType().GetProperty("user_change");
+                            PropertyInfo propInfoLastChangeR = rightCopy.GetType().GetProperty("last_change");
+                            propInfoUserChangeR.SetValue(rightCopy, userchange, null);
+                            propInfoLastChangeR.SetValue(rightCopy, Converter.DatetimeToDateStrDB14(DateTime.Now), null);
 
                             List<string> keyL = new List<string>();
                             foreach (KeyValuePair<string, object> item in keyEntity)
@@ -248,18 +248,19 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                             keyL.Add(startDatePropKey);
                             keyL.Add(endDatePropKey);
                             // When a single stored record covers the whole new range on both
-                            // sides, the same row is found as both ej and ek. That row was already
-                            // deleted through ej. Comparing on the key and date columns keeps it
-                            // from being deleted a second time, while ciL and ciR still add two
-                            // trimmed copies, one on each side of the new range.
-                            if (ej == null)
+                            // sides, the same row is found as both leftRecord and rightRecord.
+                            // That row was already deleted through leftRecord. Comparing on the
+                            // key and date columns keeps it from being deleted a second time, while
+                            // leftCopy and rightCopy still add two trimmed copies, one on each side
+                            // of the new range.
+                            if (leftRecord == null)
                             {
-                                SystUtility.DeleteSingleDataEntity(ent, entityName, ek);
+                                SystUtility.DeleteSingleDataEntity(ent, entityName, rightRecord);
                             }
                             else
                             {
-                                if (!Utilities.DataEqual(ek, ej, keyL.ToArray(), new string[] { }))
-                                    SystUtility.DeleteSingleDataEntity(ent, entityName, ek);
+                                if (!Utilities.DataEqual(rightRecord, leftRecord, keyL.ToArray(), new string[] { }))
+                                    SystUtility.DeleteSingleDataEntity(ent, entityName, rightRecord);
                             }
 
                             // The right neighbour now starts the day after the new record ends.
@@ -267,10 +268,10 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                             // 20240401. Both this and the left trim read the new dates from
                             // dataEntity, so they must still be in DB8 form here.
                             DateTime newDateTimeStartDateR = Converter.DateStrDB8ToDatetime(dataEntity[endDatePropKey].ToString()).AddDays(1);
-                            PropertyInfo propInfoStartDateR = ciR.GetType().GetProperty(startDatePropKey);
-                            propInfoStartDateR.SetValue(ciR, Converter.DatetimeToDateStrDB8(newDateTimeStartDateR), null);
+                            PropertyInfo propInfoStartDateR = rightCopy.GetType().GetProperty(startDatePropKey);
+                            propInfoStartDateR.SetValue(rightCopy, Converter.DatetimeToDateStrDB8(newDateTimeStartDateR), null);
 
-                            SystUtility.AddDataEntity(ent, entityName, ciR);
+                            SystUtility.AddDataEntity(ent, entityName, rightCopy);
                         }
                         #endregion
                         // Insert : dataEntity
@@ -372,47 +373,47 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     whereExpression = " it." + endDatePropKey + " < @start_date_data_deleted ";
                     mapParam.Clear();
                     mapParam.Add("start_date_data_deleted", keyStartDate);
-                    var ej = SystUtility.SelectDataEntity(ent, entityName, keyEntity, whereExpression, mapParam, new string[] { startDatePropKey }, SortDirection.Descending, true, out resultCount);
+                    var leftRecord = SystUtility.SelectDataEntity(ent, entityName, keyEntity, whereExpression, mapParam, new string[] { startDatePropKey }, SortDirection.Descending, true, out resultCount);
 
-                    if (ej != null)
+                    if (leftRecord != null)
                     {
-                        var ciL = Utilities.CreateDuplication(ej);
-                        PropertyInfo propInfoUserChangeL = ciL.GetType().GetProperty("user_change");
-                        PropertyInfo propInfoLastChangeL = ciL.GetType().GetProperty("last_change");
-                        propInfoUserChangeL.SetValue(ciL, userchange, null);
-                        propInfoLastChangeL.SetValue(ciL, Converter.DatetimeToDateStrDB14(DateTime.Now), null);
+                        var leftCopy = Utilities.CreateDuplication(leftRecord);
+                        PropertyInfo propInfoUserChangeL = leftCopy.GetType().GetProperty("user_change");
+                        PropertyInfo propInfoLastChangeL = leftCopy.GetType().GetProperty("last_change");
+                        propInfoUserChangeL.SetValue(leftCopy, userchange, null);
+                        propInfoLastChangeL.SetValue(leftCopy, Converter.DatetimeToDateStrDB14(DateTime.Now), null);
 
-                        SystUtility.DeleteSingleDataEntity(ent, entityName, ej);
+                        SystUtility.DeleteSingleDataEntity(ent, entityName, leftRecord);
                         // The deleted record's end date is taken as is, with no day offset,
                         // because the gap that is being filled ends on that date.
                         DateTime newDateTimeEndDateL = Converter.DateStrDB8ToDatetime(keyEndDate);
-                        PropertyInfo propInfoEndDateL = ciL.GetType().GetProperty(endDatePropKey);
-                        propInfoEndDateL.SetValue(ciL, Converter.DatetimeToDateStrDB8(newDateTimeEndDateL), null);
+                        PropertyInfo propInfoEndDateL = leftCopy.GetType().GetProperty(endDatePropKey);
+                        propInfoEndDateL.SetValue(leftCopy, Converter.DatetimeToDateStrDB8(newDateTimeEndDateL), null);
 
-                        SystUtility.AddDataEntity(ent, entityName, ciL);
+                        SystUtility.AddDataEntity(ent, entityName, leftCopy);
                     }
                     else
                     {
                         // Only when no earlier period exists is the following record pulled back.
                         // Its start date moves to the deleted record's start date. This branch
-                        // does not check ek for null before copying it, so at least one neighbour
-                        // is expected after the count check above.
+                        // does not check rightRecord for null before copying it, so at least one
+                        // neighbour is expected after the count check above.
                         whereExpression = " it." + startDatePropKey + " > @end_date_data_deleted ";
                         mapParam.Clear();
                         mapParam.Add("end_date_data_deleted", keyEndDate);
-                        var ek = SystUtility.SelectDataEntity(ent, entityName, keyEntity, whereExpression, mapParam, new string[] { startDatePropKey }, SortDirection.Ascending, true, out resultCount);
-                        var ciR = Utilities.CreateDuplication(ek);
-                        PropertyInfo propInfoUserChangeR = ciR.GetType().GetProperty("user_change");
-                        PropertyInfo propInfoLastChangeR = ciR.GetType().GetProperty("last_change");
-                        propInfoUserChangeR.SetValue(ciR, userchange, null);
-                        propInfoLastChangeR.SetValue(ciR, Converter.DatetimeToDateStrDB14(DateTime.Now), null);
-                        // Del ek
-                        SystUtility.DeleteSingleDataEntity(ent, entityName, ek);
+                        var rightRecord = SystUtility.SelectDataEntity(ent, entityName, keyEntity, whereExpression, mapParam, new string[] { startDatePropKey }, SortDirection.Ascending, true, out resultCount);
+                        var rightCopy = Utilities.CreateDuplication(rightRecord);
+                        PropertyInfo propInfoUserChangeR = rightCopy.GetType().GetProperty("user_change");
+                        PropertyInfo propInfoLastChangeR = rightCopy.GetType().GetProperty("last_change");
+                        propInfoUserChangeR.SetValue(rightCopy, userchange, null);
+                        propInfoLastChangeR.SetValue(rightCopy, Converter.DatetimeToDateStrDB14(DateTime.Now), null);
+                        // Del rightRecord
+                        SystUtility.DeleteSingleDataEntity(ent, entityName, rightRecord);
 
                         DateTime newDateTimeStartDateR = Converter.DateStrDB8ToDatetime(keyStartDate);
-                        PropertyInfo propInfoStartDateR = ciR.GetType().GetProperty(startDatePropKey);
-                        propInfoStartDateR.SetValue(ciR, Converter.DatetimeToDateStrDB8(newDateTimeStartDateR), null);
-                        SystUtility.AddDataEntity(ent, entityName, ciR);
+                        PropertyInfo propInfoStartDateR = rightCopy.GetType().GetProperty(startDatePropKey);
+                        propInfoStartDateR.SetValue(rightCopy, Converter.DatetimeToDateStrDB8(newDateTimeStartDateR), null);
+                        SystUtility.AddDataEntity(ent, entityName, rightCopy);
                     }
                     #endregion
 
@@ -485,52 +486,52 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                         mapParam = new Dictionary<string, object>();
                         mapParam.Add("start_date_data_updated", dataEntity[startDatePropKey]);
                         mapParam.Add("end_date_data_updated", dataEntity[endDatePropKey]);
-                        var ei = SystUtility.SelectDataEntity(ent, entityName, keyEntity, whereExpression, mapParam, includes, SortDirection.Ascending, false, out resultCount);
+                        var recordsInside = SystUtility.SelectDataEntity(ent, entityName, keyEntity, whereExpression, mapParam, includes, SortDirection.Ascending, false, out resultCount);
                         #endregion
                         #region Extract Left Data record
                         whereExpression = " it." + startDatePropKey + " < @start_date_data_updated " +
                                                 " and it." + endDatePropKey + " >= @start_date_data_updated ";
                         mapParam.Clear();
                         mapParam.Add("start_date_data_updated", dataEntity[startDatePropKey]);
-                        var ej = SystUtility.SelectDataEntity(ent, entityName, keyEntity, whereExpression, mapParam, new string[] { startDatePropKey }, SortDirection.Descending, true, out resultCount);
+                        var leftRecord = SystUtility.SelectDataEntity(ent, entityName, keyEntity, whereExpression, mapParam, new string[] { startDatePropKey }, SortDirection.Descending, true, out resultCount);
                         #endregion
                         #region Extract Right Data record
                         whereExpression = " it." + endDatePropKey + " > @end_date_data_updated " +
                                                 " and it." + startDatePropKey + " <= @end_date_data_updated ";
                         mapParam.Clear();
                         mapParam.Add("end_date_data_updated", dataEntity[endDatePropKey]);
-                        var ek = SystUtility.SelectDataEntity(ent, entityName, keyEntity, whereExpression, mapParam, new string[] { startDatePropKey }, SortDirection.Ascending, true, out resultCount);
+                        var rightRecord = SystUtility.SelectDataEntity(ent, entityName, keyEntity, whereExpression, mapParam, new string[] { startDatePropKey }, SortDirection.Ascending, true, out resultCount);
                         #endregion
                         #region Deletion of 1 record
-                        // Delete : ei
-                        if (ei != null)
+                        // Delete : recordsInside
+                        if (recordsInside != null)
                         {
-                            SystUtility.DeleteDataEntity(ent, entityName, ei);
+                            SystUtility.DeleteDataEntity(ent, entityName, recordsInside);
                         }
-                        // Delete : ej
-                        if (ej != null)
+                        // Delete : leftRecord
+                        if (leftRecord != null)
                         {
-                            var ciL = Utilities.CreateDuplication(ej);
-                            PropertyInfo propInfoUserChangeL = ciL.GetType().GetProperty("user_change");
-                            PropertyInfo propInfoLastChangeL = ciL.GetType().GetProperty("last_change");
-                            propInfoUserChangeL.SetValue(ciL, userchange, null);
-                            propInfoLastChangeL.SetValue(ciL, Converter.DatetimeToDateStrDB14(DateTime.Now), null);
+                            var leftCopy = Utilities.CreateDuplication(leftRecord);
+                            PropertyInfo propInfoUserChangeL = leftCopy.GetType().GetProperty("user_change");
+                            PropertyInfo propInfoLastChangeL = leftCopy.GetType().GetProperty("last_change");
+                            propInfoUserChangeL.SetValue(leftCopy, userchange, null);
+                            propInfoLastChangeL.SetValue(leftCopy, Converter.DatetimeToDateStrDB14(DateTime.Now), null);
 
-                            SystUtility.DeleteSingleDataEntity(ent, entityName, ej);
+                            SystUtility.DeleteSingleDataEntity(ent, entityName, leftRecord);
                             DateTime newDateTimeEndDateL = Converter.DateStrDB8ToDatetime(dataEntity[startDatePropKey].ToString()).AddDays(-1);
-                            PropertyInfo propInfoEndDateL = ciL.GetType().GetProperty(endDatePropKey);
-                            propInfoEndDateL.SetValue(ciL, Converter.DatetimeToDateStrDB8(newDateTimeEndDateL), null);
+                            PropertyInfo propInfoEndDateL = leftCopy.GetType().GetProperty(endDatePropKey);
+                            propInfoEndDateL.SetValue(leftCopy, Converter.DatetimeToDateStrDB8(newDateTimeEndDateL), null);
 
-                            SystUtility.AddDataEntity(ent, entityName, ciL);
+                            SystUtility.AddDataEntity(ent, entityName, leftCopy);
                         }
-                        // Delete : ek
-                        if (ek != null)
+                        // Delete : rightRecord
+                        if (rightRecord != null)
                         {
-                            var ciR = Utilities.CreateDuplication(ek);
-                            PropertyInfo propInfoUserChangeR = ciR.GetType().GetProperty("user_change");
-                            PropertyInfo propInfoLastChangeR = ciR.GetType().GetProperty("last_change");
-                            propInfoUserChangeR.SetValue(ciR, userchange, null);
-                            propInfoLastChangeR.SetValue(ciR, Converter.DatetimeToDateStrDB14(DateTime.Now), null);
+                            var rightCopy = Utilities.CreateDuplication(rightRecord);
+                            PropertyInfo propInfoUserChangeR = rightCopy.GetType().GetProperty("user_change");
+                            PropertyInfo propInfoLastChangeR = rightCopy.GetType().GetProperty("last_change");
+                            propInfoUserChangeR.SetValue(rightCopy, userchange, null);
+                            propInfoLastChangeR.SetValue(rightCopy, Converter.DatetimeToDateStrDB14(DateTime.Now), null);
 
                             List<string> keyL = new List<string>();
                             foreach (KeyValuePair<string, object> item in keyEntity)
@@ -539,21 +540,21 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                             }
                             keyL.Add(startDatePropKey);
                             keyL.Add(endDatePropKey);
-                            if (ej == null)
+                            if (leftRecord == null)
                             {
-                                SystUtility.DeleteSingleDataEntity(ent, entityName, ek);
+                                SystUtility.DeleteSingleDataEntity(ent, entityName, rightRecord);
                             }
                             else
                             {
-                                if (!Utilities.DataEqual(ek, ej, keyL.ToArray(), new string[] { }))
-                                    SystUtility.DeleteSingleDataEntity(ent, entityName, ek);
+                                if (!Utilities.DataEqual(rightRecord, leftRecord, keyL.ToArray(), new string[] { }))
+                                    SystUtility.DeleteSingleDataEntity(ent, entityName, rightRecord);
                             }
 
                             DateTime newDateTimeStartDateR = Converter.DateStrDB8ToDatetime(dataEntity[endDatePropKey].ToString()).AddDays(1);
-                            PropertyInfo propInfoStartDateR = ciR.GetType().GetProperty(startDatePropKey);
-                            propInfoStartDateR.SetValue(ciR, Converter.DatetimeToDateStrDB8(newDateTimeStartDateR), null);
+                            PropertyInfo propInfoStartDateR = rightCopy.GetType().GetProperty(startDatePropKey);
+                            propInfoStartDateR.SetValue(rightCopy, Converter.DatetimeToDateStrDB8(newDateTimeStartDateR), null);
 
-                            SystUtility.AddDataEntity(ent, entityName, ciR);
+                            SystUtility.AddDataEntity(ent, entityName, rightCopy);
                         }
                         #endregion
                         // Insert : dataEntity
