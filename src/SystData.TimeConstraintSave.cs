@@ -33,7 +33,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
             response.success = true;
             string entityName = "";
             string timeconstraint = "";
-            string[] t_ = new string[] { "N1", "N2", "N3", "ST", "TM", "A0", "A1" };
+            string[] validTimeConstraints = new string[] { "N1", "N2", "N3", "ST", "TM", "A0", "A1" };
             bool obj_indentity_permit = false;
             hr_cust_md_conf mdConf = null;
             hr_cust_md_conf_sub md_sub = null;
@@ -157,7 +157,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                 throw new Exception("Database Table MD specified in MD Configuration for Master Data Type : " + mdType + ", does not exist");
             }
             
-            if (!t_.Contains(mdConf.timeconstraint))
+            if (!validTimeConstraints.Contains(mdConf.timeconstraint))
             {
                 throw new Exception("Time Constraint is not configured well in MD Configuration for Master Data Type : " + mdType);
             }

@@ -72,11 +72,11 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
             string mdTable = "";
             string timeConstraint = "";
 
-            List<string> indirTC = new List<string>() { "N1", "N2", "N3", "ST", "TM", "A0", "A1" };
+            List<string> validTimeConstraints = new List<string>() { "N1", "N2", "N3", "ST", "TM", "A0", "A1" };
 
             bool obj_indentity_permit = false;
 
-            // For New and Delete, any caller-supplied key is discarded and rebuilt from the data
+            // For Insert and Delete, any caller-supplied key is discarded and rebuilt from the data
             // record, so the key always matches the data being written.
             if (itypeMode == SystUtility.InfotypeMode.Insert || itypeMode == SystUtility.InfotypeMode.Delete)
                 keyEntity = SystUtility.ExtractKeyFromDataMType(mdType, dataEntity);
@@ -123,7 +123,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                 }
                 // Only these seven codes are accepted at the master data type level. Any other
                 // value stops the write before anything is changed.
-                if (!indirTC.Contains(mdConf.timeconstraint))
+                if (!validTimeConstraints.Contains(mdConf.timeconstraint))
                 {
                     throw new Exception("Time Constraint is not configured well in MD Configuration for Master Data Type : " + mdType);
                 }
@@ -145,20 +145,20 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 
                     // keyEntity must hold an entry named by md_sub_fieldname, and its string form
                     // must equal a sub row's mdsub_fieldvalue exactly.
-                    var mdConFSUBTC = mdConfSub.Where(x => x.mdsub_fieldvalue == keyEntity[mdConf.md_sub_fieldname].ToString()).FirstOrDefault();
+                    var mdSub = mdConfSub.Where(x => x.mdsub_fieldvalue == keyEntity[mdConf.md_sub_fieldname].ToString()).FirstOrDefault();
 
-                    if (mdConFSUBTC == null)
+                    if (mdSub == null)
                     {
                         throw new Exception("Time Constraint is configured for each MD Sub in MD Type : " + mdType + ",\nHowever, the MD Sub Configuration for MD Sub : " + keyEntity[mdConf.md_sub_fieldname] + ",\ndoes not exist.");
                     }
                     // Per-sub rules may only be N1, N2 or N3, so the ST setting is replaced by a
                     // concrete rule before the write.
-                    if (mdConFSUBTC.timeconstraint != "N1" && mdConFSUBTC.timeconstraint != "N2" && mdConFSUBTC.timeconstraint != "N3")
+                    if (mdSub.timeconstraint != "N1" && mdSub.timeconstraint != "N2" && mdSub.timeconstraint != "N3")
                     {
                         throw new Exception("Time Constraint is configured for each MD Sub in MD Type : " + mdType + ",\nHowever, the MD Sub Configuration for MD Sub : " + keyEntity[mdConf.md_sub_fieldname] + ",\nis not configured well.");
                     }
-                    timeConstraint = mdConFSUBTC.timeconstraint;
-                    obj_indentity_permit = mdConFSUBTC.obj_indentity_permit == "1";
+                    timeConstraint = mdSub.timeconstraint;
+                    obj_indentity_permit = mdSub.obj_indentity_permit == "1";
                 }
                 else if (mdConf.timeconstraint == "TM")
                 {
