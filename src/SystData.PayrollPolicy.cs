@@ -53,14 +53,14 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     if (cust_name != "Contoso Finance")
                     {
                         // Throws if pay_grade is missing or not an integer; stored grades are
-                        // parsed the same way on line 53.
+                        // parsed the same way below.
                         int payGrade = int.Parse(data["pay_grade"].ToString());
                         //checkPayGrade to get the recent pay grade setting as they are sort descendingly
-                        var recentCust = checkPayGrade.Where(y => y.start_date.CompareTo(start_date) <= 0).FirstOrDefault();
+                        var recentGradeRecord = checkPayGrade.Where(y => y.start_date.CompareTo(start_date) <= 0).FirstOrDefault();
                         // No earlier grade record for the employee means no grade comparison.
-                        if (recentCust != null)
+                        if (recentGradeRecord != null)
                         {
-                            int recentGrade = int.Parse(recentCust.pay_grade); // convert to int to compare with the input
+                            int recentGrade = int.Parse(recentGradeRecord.pay_grade); // convert to int to compare with the input
                             // A lower grade warns; a rise of exactly one or an unchanged grade
                             // passes; a rise of two or more warns, e.g. 3 to 5.
                             if (recentGrade > payGrade)
@@ -88,10 +88,10 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     {
                         string bank_id = data["bank_id"] == null ? "" : data["bank_id"].ToString();
                         string bank_acc = data["bank_account"] == null ? "" : data["bank_account"].ToString();
-                        string bank_code = ent.base_cust_ref_bankid.Where(x => x.landscape == landscape && x.code == bank_id).Select(x => x.acc_length).FirstOrDefault();
+                        string acc_length = ent.base_cust_ref_bankid.Where(x => x.landscape == landscape && x.code == bank_id).Select(x => x.acc_length).FirstOrDefault();
                         // A bank id with no configured length, including an unknown or empty bank
                         // id, still warns.
-                        if (bank_code == null)
+                        if (acc_length == null)
                         {
                             msg_rs.type = "W";
                             msg_rs.action = "1";
@@ -102,7 +102,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                         {
                             // acc_length is compared as text with the account's character count,
                             // so a stored "08" never matches an 8-character account.
-                            if (bank_acc.Length.ToString() != bank_code)
+                            if (bank_acc.Length.ToString() != acc_length)
                             {
                                 msg_rs.type = "W";
                                 msg_rs.action = "1";
