@@ -25,7 +25,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
             // Result stays Success on every path. The outcome is carried in Message: "E#" for an
             // error, "W#" for a warning, or "OK". A collision rule other than "E" or "W" never
             // returns early and lets the later checks run.
-            IDateTimeInterface DateTImeIM = new DateTimeImplementation();
+            IDateTimeInterface dateTimeIM = new DateTimeImplementation();
             SolreraResultBisnisModel res = new SolreraResultBisnisModel();
             res.Result = ResultType.Success;
 
@@ -104,7 +104,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                         end_break = dayTypeData.end_break;
                         daily_wh = dayTypeData.daily_wh;
 
-                        DateTime workDate = DateTImeIM.SAPDateToDateTime(Convert.ToInt32(startDate));
+                        DateTime workDate = dateTimeIM.SAPDateToDateTime(Convert.ToInt32(startDate));
                         // Only a "work" day type fills the working window. Otherwise the window
                         // keeps DateTime.Now and is never compared.
                         if (flag.ToLower() == "work" )
@@ -117,7 +117,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                 }
 
                 // mencari std Datetime start date
-                DateTime tempDate = DateTImeIM.SAPDateToDateTime(Convert.ToInt32(startDate));
+                DateTime tempDate = dateTimeIM.SAPDateToDateTime(Convert.ToInt32(startDate));
                 // time_start and time_end must have at least four digits (HHmm). Shorter input
                 // throws here.
                 int hrStart = Convert.ToInt32(inputTimeStart.Substring(0, 2));
@@ -125,7 +125,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                 DateTime inputTimeStart_DateTime = new DateTime(tempDate.Year, tempDate.Month, tempDate.Day, hrStart, minStart, 0);
 
                 // mencari end Datetime end date
-                DateTime tempDate2 = DateTImeIM.SAPDateToDateTime(Convert.ToInt32(endDate));
+                DateTime tempDate2 = dateTimeIM.SAPDateToDateTime(Convert.ToInt32(endDate));
                 int hrEnd = Convert.ToInt32(inputTimeEnd.Substring(0, 2));
                 int minEnd = Convert.ToInt32(inputTimeEnd.Substring(2, 2));
                 DateTime inputTimeEnd_DateTime = new DateTime(tempDate2.Year, tempDate2.Month, tempDate2.Day, hrEnd, minEnd, 0);
@@ -195,22 +195,22 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                 foreach (hr_md_emp_md0019 item in queryableOTAbsenceTemp)
                 {
                     // A fresh object not attached to ent, so moving end_date here is never saved.
-                    hr_md_emp_md0019 str = new hr_md_emp_md0019();
+                    hr_md_emp_md0019 copy = new hr_md_emp_md0019();
 
-                    str.start_date = item.start_date;
-                    str.end_date = item.end_date;
-                    str.time_start = item.time_start;
-                    str.time_end = item.time_end;
+                    copy.start_date = item.start_date;
+                    copy.end_date = item.end_date;
+                    copy.time_start = item.time_start;
+                    copy.time_end = item.time_end;
                     // A start at or after the end means the record runs past midnight. For
                     // example, 2200 to 0600 with end_date D becomes end_date D+1. Equal times
                     // count as crossing as well.
                     if (item.time_start.CompareTo(item.time_end) >= 0)
                     {
                         DateTime dt = Converter.DateStrDB14ToDatetime(item.end_date + item.time_end + "00").AddDays(1);
-                        str.end_date = Converter.DatetimeToDateStrDB8(dt);
+                        copy.end_date = Converter.DatetimeToDateStrDB8(dt);
                     }
 
-                    listAbsence.Add(str);
+                    listAbsence.Add(copy);
 
                 }
 
@@ -234,21 +234,21 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                 // none matches. With null, keyDateStart + null is just keyDateStart, which sorts
                 // before keyDateStart + time_start, so only the absence side of the test below can
                 // fire.
-                string lessThanWDEnd = queryableMidnight.ToList()
+                string workDayEnd = queryableMidnight.ToList()
                     .SelectMany(b => calendarFilter.GetCalendars(b), (b, cc) => new EmployeeCalendarPair<hr_md_emp_md0025, hr_tm_workschedule_calender>(b, cc))
                     .SelectMany(a => calendarFilter.GetDayTypes(a), (a, d) => new CalendarDayPair<EmployeeCalendarPair<hr_md_emp_md0025, hr_tm_workschedule_calender>, hr_tm_day_type>(a, d))
                     .Where(a => calendarFilter.MatchesWorkDay(a))
                     .Select(a => a.d.end_time).FirstOrDefault();
 
                 // Earliest absence start as date plus HHmm, a twelve-character string.
-                string greaterAbsenceStart = (from a in listAbsence
+                string earliestAbsenceStart = (from a in listAbsence
                                                      orderby a.start_date, a.time_start
                                                      select a.start_date + a.time_start).FirstOrDefault();
 
 
                 // Latest absence end, built the same way. It uses the shifted end_date for records
                 // that cross midnight.
-                string SmallerAbsence = (from a in listAbsence
+                string latestAbsenceEnd = (from a in listAbsence
                                           orderby a.end_date descending, a.time_end descending
                                           select a.end_date + a.time_end).FirstOrDefault();
                 var queryableOTAbsenceValidation = from a in ent.hr_tm_time_collision
@@ -257,7 +257,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                 string flagAbsence = queryableOTAbsenceValidation.FirstOrDefault();
 
                 // No absence record covers keyDateStart.
-                if ((greaterAbsenceStart == null || SmallerAbsence == null))
+                if ((earliestAbsenceStart == null || latestAbsenceEnd == null))
                 {
                     if (flagAbsence == "E")
                     {
@@ -274,7 +274,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                 // entry where the latest absence ends at or before the end of the entry. With no
                 // absence on the day (the block above has returned unless no rule is set), the
                 // absence tests here and below are false.
-                if ((keyDateStart + lessThanWDEnd).CompareTo(keyDateStart + time_start) >= 0 || SmallerAbsence?.CompareTo(keyDateEnd + time_end) <= 0)
+                if ((keyDateStart + workDayEnd).CompareTo(keyDateStart + time_start) >= 0 || latestAbsenceEnd?.CompareTo(keyDateEnd + time_end) <= 0)
                 {
                     if (flagAbsence == "E")
                     {
@@ -291,7 +291,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 
                 // OK only when the latest absence end lies at or after both the start and the end
                 // of the entry.
-                if (SmallerAbsence?.CompareTo(keyDateStart + time_start) >= 0 && SmallerAbsence?.CompareTo(keyDateEnd + time_end) >= 0)
+                if (latestAbsenceEnd?.CompareTo(keyDateStart + time_start) >= 0 && latestAbsenceEnd?.CompareTo(keyDateEnd + time_end) >= 0)
                 {
                     res.Message = "OK";
                 }
@@ -319,14 +319,14 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     // same way as the DateTime values. A collision is counted when the start or
                     // the end of the entry falls inside the inclusive working window, or when the
                     // entry covers the whole window.
-                    if (Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(workingTimeStart)) <= Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(inputTimeStart_DateTime))
-                        && Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(workingTimeEnd)) >= Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(inputTimeStart_DateTime))
+                    if (Convert.ToInt64(dateTimeIM.DatetimeToDateStrDB14(workingTimeStart)) <= Convert.ToInt64(dateTimeIM.DatetimeToDateStrDB14(inputTimeStart_DateTime))
+                        && Convert.ToInt64(dateTimeIM.DatetimeToDateStrDB14(workingTimeEnd)) >= Convert.ToInt64(dateTimeIM.DatetimeToDateStrDB14(inputTimeStart_DateTime))
                         ||
-                        Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(workingTimeStart)) <= Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(inputTimeEnd_DateTime))
-                        && Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(workingTimeEnd)) >= Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(inputTimeEnd_DateTime))
+                        Convert.ToInt64(dateTimeIM.DatetimeToDateStrDB14(workingTimeStart)) <= Convert.ToInt64(dateTimeIM.DatetimeToDateStrDB14(inputTimeEnd_DateTime))
+                        && Convert.ToInt64(dateTimeIM.DatetimeToDateStrDB14(workingTimeEnd)) >= Convert.ToInt64(dateTimeIM.DatetimeToDateStrDB14(inputTimeEnd_DateTime))
                         ||
-                        Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(inputTimeStart_DateTime)) <= Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(workingTimeStart))
-                        && Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(inputTimeEnd_DateTime)) >= Convert.ToInt64(DateTImeIM.DatetimeToDateStrDB14(workingTimeEnd))
+                        Convert.ToInt64(dateTimeIM.DatetimeToDateStrDB14(inputTimeStart_DateTime)) <= Convert.ToInt64(dateTimeIM.DatetimeToDateStrDB14(workingTimeStart))
+                        && Convert.ToInt64(dateTimeIM.DatetimeToDateStrDB14(inputTimeEnd_DateTime)) >= Convert.ToInt64(dateTimeIM.DatetimeToDateStrDB14(workingTimeEnd))
                         )
                     {
                         // This reads the same rule ("0016" against "0018") used for the md0018
