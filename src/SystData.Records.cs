@@ -190,7 +190,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     // entityName must equal a class name in the DataComponent namespace. If it
                     // does not, this yields null, MakeGenericMethod below throws, and the catch
                     // reports the error.
-                    Type TableEntities = asm.GetType("SoldeVex.ZentaRa.Product.Core.DataComponent." + entityName);
+                    Type entityType = asm.GetType("SoldeVex.ZentaRa.Product.Core.DataComponent." + entityName);
 
                     object tabResult = SystUtility.SelectDataEntity(db, entityName, keyEntity, addPredicateWhere, addWhereParam, orderColumns, sortDirection, false, out countSelect, start, limit);
 
@@ -212,37 +212,37 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                         keyValues = new Dictionary<String, Object>();
                         // The generic ElementAt is picked by name and bound to the entity type at
                         // run time, since that type is only known from entityName.
-                        MethodInfo method = typeof(Enumerable).GetMethods().Where(x => x.Name == "ElementAt").First().MakeGenericMethod(TableEntities);
+                        MethodInfo method = typeof(Enumerable).GetMethods().Where(x => x.Name == "ElementAt").First().MakeGenericMethod(entityType);
                         object rowResult = method.Invoke(null, new object[] { tabResult , i});
 
                         if (isGetAllFields)
                         {
                             // All fields follow the column list of the table. A column with no
                             // matching property on the entity gets null instead of failing.
-                            foreach (var pathName in tableCols.ToList())
+                            foreach (var column in tableCols.ToList())
                             {
-                                PropertyInfo pathNameValue = rowResult.GetType().GetProperty(pathName.column_name);
+                                PropertyInfo property = rowResult.GetType().GetProperty(column.column_name);
 
-                                object objPathNameValue = null;
-                                if (pathNameValue != null)
-                                    objPathNameValue = pathNameValue.GetValue(rowResult, null);
+                                object value = null;
+                                if (property != null)
+                                    value = property.GetValue(rowResult, null);
 
-                                keyValues.Add(pathName.column_name, objPathNameValue);
+                                keyValues.Add(column.column_name, value);
                             }
                         }
                         else
                         {
                             for (int j = 0; j < retrievedFields.Length; j++)
                             {
-                                PropertyInfo pathNameValue = rowResult.GetType().GetProperty(retrievedFields[j]);
+                                PropertyInfo property = rowResult.GetType().GetProperty(retrievedFields[j]);
 
-                                object objPathNameValue = null;
-                                if (pathNameValue != null)
-                                    objPathNameValue = pathNameValue.GetValue(rowResult, null);
+                                object value = null;
+                                if (property != null)
+                                    value = property.GetValue(rowResult, null);
 
                                 // A name missing from the entity yields null. A name listed twice
                                 // makes Add throw, which is reported as an error.
-                                keyValues.Add(retrievedFields[j], objPathNameValue);
+                                keyValues.Add(retrievedFields[j], value);
                             }
                         }
                         // Only when the app setting EncDataImp is "1", the amount of these two
