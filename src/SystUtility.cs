@@ -628,7 +628,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 			if (forwardTimeCons == "N3")
 			{
 				var jumlah = CountDataEntity(ent, entityName, keyForward);
-				var addMethod = new string[] { "seq" };
+				var orderColumns = new string[] { "seq" };
 
 				// When rows already match the key, the highest seq is looked up with the dates and
 				// seq left out of the key, and the new row takes the next one. For example, an
@@ -643,7 +643,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 					int count;
 					// Sorting descending on seq with a single result returns the row with the
 					// highest seq.
-					object res = SelectDataEntity(ent, entityName, keyForward, "", new Dictionary<string, object>(), addMethod, SortDirection.Descending, true, out count);
+					object res = SelectDataEntity(ent, entityName, keyForward, "", new Dictionary<string, object>(), orderColumns, SortDirection.Descending, true, out count);
 
 					PropertyInfo property = res.GetType().GetProperty("seq");
 					var valSeq = Int32.Parse(property.GetValue(res, null).ToString());
@@ -662,7 +662,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 			if (backwardTimeCons == "N3")
 			{
 				var jumlah = CountDataEntity(ent, entityName, keyBackward);
-				var addMethod = new string[] { "seq" };
+				var orderColumns = new string[] { "seq" };
 
 				if (jumlah != 0)
 				{
@@ -672,7 +672,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 					keyBackward.Remove("end_date");
 					keyBackward.Remove("seq");
 					int count;
-					object res = SelectDataEntity(ent, entityName, keyBackward, "", new Dictionary<string, object>(), addMethod, SortDirection.Descending, true, out count);
+					object res = SelectDataEntity(ent, entityName, keyBackward, "", new Dictionary<string, object>(), orderColumns, SortDirection.Descending, true, out count);
 
 					PropertyInfo property = res.GetType().GetProperty("seq");
 					var valSeq = Int32.Parse(property.GetValue(res, null).ToString());
@@ -908,13 +908,13 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 
 			Assembly entityDLL = Assembly.Load(@"SoldeVex.ZentaRa.Product.Core.DataComponent");
 			Type entCtx = ent.GetType();
-			Type ent2 = entityDLL.GetType("SoldeVex.ZentaRa.Product.Core.DataComponent." + entityName);
+			Type entityType = entityDLL.GetType("SoldeVex.ZentaRa.Product.Core.DataComponent." + entityName);
 
-			object entInstance = entityDLL.CreateInstance(ent2.FullName);
+			object entInstance = entityDLL.CreateInstance(entityType.FullName);
 
 			foreach (var d in dataEntity)
 			{
-				PropertyInfo prop = ent2.GetProperty(d.Key);
+				PropertyInfo prop = entityType.GetProperty(d.Key);
 				if (prop != null)
 				{
 					// Each value is converted to the property type. Dictionary entries with no
@@ -950,7 +950,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 
 			Assembly entityDLL = Assembly.Load(@"SoldeVex.ZentaRa.Product.Core.DataComponent");
 			Type entCtx = ent.GetType();
-			Type ent2 = entityDLL.GetType("SoldeVex.ZentaRa.Product.Core.DataComponent." + entityName);
+			Type entityType = entityDLL.GetType("SoldeVex.ZentaRa.Product.Core.DataComponent." + entityName);
 
 			PropertyInfo enset = entCtx.GetProperty(entityName);
 			var hasilnya = enset.GetValue(ent, null);
@@ -971,7 +971,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 			MethodInfo unConditionalWhereMethod = enset2.GetMethods().Where(x => x.Name == "Where" && !x.IsGenericMethod).First();
 			var hasil2 = unConditionalWhereMethod.Invoke(hasilnya, new object[] { predicate, paramList1.ToArray() });
 
-			MethodInfo firstMethod = typeof(Enumerable).GetMethods().Where(x => x.Name == "First").First().MakeGenericMethod(ent2);
+			MethodInfo firstMethod = typeof(Enumerable).GetMethods().Where(x => x.Name == "First").First().MakeGenericMethod(entityType);
 			// First throws when no row matches the key.
 			var dataTerpilih = firstMethod.Invoke(null, new object[] { hasil2 });
 
@@ -1017,7 +1017,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 
 			Assembly entityDLL = Assembly.Load(@"SoldeVex.ZentaRa.Product.Core.DataComponent");
 			Type entCtx = ent.GetType();
-			Type ent2 = entityDLL.GetType("SoldeVex.ZentaRa.Product.Core.DataComponent." + entityName);
+			Type entityType = entityDLL.GetType("SoldeVex.ZentaRa.Product.Core.DataComponent." + entityName);
 
 			PropertyInfo enset = entCtx.GetProperty(entityName);
 			var hasilnya = enset.GetValue(ent, null);
@@ -1036,7 +1036,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 			MethodInfo unConditionalWhereMethod = enset2.GetMethods().Where(x => x.Name == "Where" && !x.IsGenericMethod).First();
 			var hasil2 = unConditionalWhereMethod.Invoke(hasilnya, new object[] { predicate, paramList1.ToArray() });
 
-			MethodInfo firstMethod = typeof(Enumerable).GetMethods().Where(x => x.Name == "First").First().MakeGenericMethod(ent2);
+			MethodInfo firstMethod = typeof(Enumerable).GetMethods().Where(x => x.Name == "First").First().MakeGenericMethod(entityType);
 			var dataTerpilih = firstMethod.Invoke(null, new object[] { hasil2 });
 
 			ent.DeleteObject(dataTerpilih);
@@ -1049,19 +1049,19 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 		{
 
 			Assembly entityDLL = Assembly.Load(@"SoldeVex.ZentaRa.Product.Core.DataComponent");
-			Type ent2 = entityDLL.GetType("SoldeVex.ZentaRa.Product.Core.DataComponent." + entityName);
+			Type entityType = entityDLL.GetType("SoldeVex.ZentaRa.Product.Core.DataComponent." + entityName);
 
 			
 			// The sequence is counted first, and each element is then fetched by index, attached,
 			// deleted and saved on its own. This means one save per row.
 			MethodInfo counter = typeof(Enumerable).GetMethods().Where(x => x.Name == "Count").First();
-			var res = counter.MakeGenericMethod(ent2).Invoke(null, new object[] { entitiesToDelete });
+			var res = counter.MakeGenericMethod(entityType).Invoke(null, new object[] { entitiesToDelete });
 			int count1 = Int32.Parse(res.ToString());
 
 			for (int i = 0; i < count1; i++)
 			{
 				MethodInfo elem = typeof(Enumerable).GetMethods().Where(x => x.Name == "ElementAt").First();
-				var res2 = elem.MakeGenericMethod(ent2).Invoke(null, new object[] { entitiesToDelete, i });
+				var res2 = elem.MakeGenericMethod(entityType).Invoke(null, new object[] { entitiesToDelete, i });
 				ent.AttachTo(entityName, res2);
 				ent.DeleteObject(res2);
 				ent.SaveChanges();
@@ -1084,7 +1084,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 
 			Assembly entityDLL = Assembly.Load(@"SoldeVex.ZentaRa.Product.Core.DataComponent");
 			Type entCtx = ent.GetType();
-			Type ent2 = entityDLL.GetType("SoldeVex.ZentaRa.Product.Core.DataComponent." + entityName);
+			Type entityType = entityDLL.GetType("SoldeVex.ZentaRa.Product.Core.DataComponent." + entityName);
 
 			PropertyInfo enset = entCtx.GetProperty(entityName);
 			var hasilnya = enset.GetValue(ent, null);
@@ -1103,7 +1103,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 			MethodInfo unConditionalWhereMethod = enset2.GetMethods().Where(x => x.Name == "Where" && !x.IsGenericMethod).First();
 			var hasil2 = unConditionalWhereMethod.Invoke(hasilnya, new object[] { predicate, paramList1.ToArray() });
 
-			MethodInfo counter = typeof(Enumerable).GetMethods().Where(x => x.Name == "Count").First().MakeGenericMethod(ent2);
+			MethodInfo counter = typeof(Enumerable).GetMethods().Where(x => x.Name == "Count").First().MakeGenericMethod(entityType);
 			var res = counter.Invoke(null, new object[] { hasil2 });
 			return Int32.Parse(res.ToString());
 		}
@@ -1139,7 +1139,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 
 			Assembly entityDLL = Assembly.Load(@"SoldeVex.ZentaRa.Product.Core.DataComponent");
 			Type entCtx = ent.GetType();
-			Type ent2 = entityDLL.GetType("SoldeVex.ZentaRa.Product.Core.DataComponent." + entityName);
+			Type entityType = entityDLL.GetType("SoldeVex.ZentaRa.Product.Core.DataComponent." + entityName);
 
 			PropertyInfo entPInfo = entCtx.GetProperty(entityName);
 			var entDInfo = entPInfo.GetValue(ent, null);
@@ -1150,7 +1150,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 			var predicate = "(it." + keyEntity.ToArray()[0].Key + " = @" + keyEntity.ToArray()[0].Key + ") ";
 			List<ObjectParameter> paramList1 = new List<ObjectParameter>();
 			object valPKAwal = keyEntity.ToArray()[0].Value;
-			PropertyInfo propFirstPK = ent2.GetProperty(keyEntity.ToArray()[0].Key);
+			PropertyInfo propFirstPK = entityType.GetProperty(keyEntity.ToArray()[0].Key);
 
 			if (propFirstPK != null)
 			{
@@ -1163,7 +1163,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 				predicate = predicate + " and " + "(it.";
 				predicate += keyEntity.ToArray()[i].Key + " = " + " @" + keyEntity.ToArray()[i].Key + ") ";
 				var valTmp1 = keyEntity.ToArray()[i].Value;
-				PropertyInfo propPK = ent2.GetProperty(keyEntity.ToArray()[i].Key);
+				PropertyInfo propPK = entityType.GetProperty(keyEntity.ToArray()[i].Key);
 				if(propPK!=null){
 					valTmp1 = Converter.ChangeType(keyEntity.ToArray()[i].Value, propPK.PropertyType);
 				}
@@ -1178,7 +1178,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 				foreach (var d in addWhereParam)
 				{
 					var valTmp1 = d.Value;
-					PropertyInfo prop = ent2.GetProperty(d.Key);
+					PropertyInfo prop = entityType.GetProperty(d.Key);
 					if (prop != null)
 					{
 						valTmp1 = Converter.ChangeType(d.Value, prop.PropertyType);
@@ -1195,11 +1195,11 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 			for (int s = 0; s < orderColumns.Length; s++)
 			{
 				MethodInfo orderNumericMethod = (typeof(IEnumerableOrderExtension)).GetMethod("OrderNumeric");
-				var orderNumericMethodConstructed = orderNumericMethod.MakeGenericMethod(ent2);
+				var orderNumericMethodConstructed = orderNumericMethod.MakeGenericMethod(entityType);
 				queryResult = orderNumericMethodConstructed.Invoke(null, new object[] { queryResult, orderColumns[s], sortDirection, isNumericSort });
 			}
 
-			MethodInfo counter = typeof(Enumerable).GetMethods().Where(x => x.Name == "Count").First().MakeGenericMethod(ent2);
+			MethodInfo counter = typeof(Enumerable).GetMethods().Where(x => x.Name == "Count").First().MakeGenericMethod(entityType);
 			var res = counter.Invoke(null, new object[] { queryResult });
 			int count = int.Parse(res.ToString());
 
@@ -1212,7 +1212,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 				// For a single result, countSelect reports 1 rather than the total number of
 				// matches.
 				countSelect = 1;
-				MethodInfo firstMethod = typeof(Enumerable).GetMethods().Where(x => x.Name == "First").First().MakeGenericMethod(ent2);
+				MethodInfo firstMethod = typeof(Enumerable).GetMethods().Where(x => x.Name == "First").First().MakeGenericMethod(entityType);
 				return firstMethod.Invoke(null, new object[] { queryResult });
 			}
 			else
@@ -1222,14 +1222,14 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 				// start then takes no rows. countSelect still holds the count from before paging.
 				if (start != 0 || limit != 0)
 				{
-					MethodInfo skipMethod = typeof(Enumerable).GetMethods().Where(x => x.Name == "Skip").First().MakeGenericMethod(ent2);
+					MethodInfo skipMethod = typeof(Enumerable).GetMethods().Where(x => x.Name == "Skip").First().MakeGenericMethod(entityType);
 					queryResult = skipMethod.Invoke(null, new object[] { queryResult, start });
-					MethodInfo takeMethod = typeof(Enumerable).GetMethods().Where(x => x.Name == "Take").First().MakeGenericMethod(ent2);
+					MethodInfo takeMethod = typeof(Enumerable).GetMethods().Where(x => x.Name == "Take").First().MakeGenericMethod(entityType);
 					queryResult = takeMethod.Invoke(null, new object[] { queryResult, limit });
 				}
 
 				MethodInfo tolistMethod =
-					typeof(Enumerable).GetMethods().Where(x => x.Name == "ToList").First().MakeGenericMethod(ent2);
+					typeof(Enumerable).GetMethods().Where(x => x.Name == "ToList").First().MakeGenericMethod(entityType);
 				return tolistMethod.Invoke(null, new object[] { queryResult });
 			}
 		}
