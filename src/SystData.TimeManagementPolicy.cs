@@ -160,10 +160,10 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
             if (mdType == "empmd0016")
             {
                 var BegDate8 = Converter.DateStrDB8ToDatetime(begda);
-                var tyear = begda.Substring(0, 4);
+                var beginYear = begda.Substring(0, 4);
                 var emp_id = keyEntity["emp_id"].ToString();
                 var today8 = Converter.DatetimeToDateStrDB8(DateTime.Today);
-                var tyeary = today8.Substring(0, 4);
+                var todayYear = today8.Substring(0, 4);
 
                 var overtime = (from x in ent.hr_md_emp_md0025 where x.emp_id == emp_id && x.start_date.CompareTo(begda) <= 0 && x.end_date.CompareTo(endda) >= 0 select x.ws_type).FirstOrDefault();
                 if (overtime == null)
@@ -174,7 +174,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                 }
                 // A start year after the current year matches neither branch, so this age check
                 // leaves the result unchanged.
-                if (tyear == tyeary)
+                if (beginYear == todayYear)
                 {
                     // Dates are compared as yyyyMMdd integers, so within one year a gap of 200
                     // means two steps in the month digits, not 60 days. 20240315 - 20240115 = 200
@@ -189,7 +189,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                         msgRes.type = "S";
                     }
                 }
-                else if (Convert.ToInt32(tyear) < Convert.ToInt32(tyeary))
+                else if (Convert.ToInt32(beginYear) < Convert.ToInt32(todayYear))
                 {
                     // Across a year boundary the difference gains 10000, so 9000 allows a start
                     // whose MMDD is more than 1000 above today's. With today at 20250115, a start
@@ -262,11 +262,11 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     }
 
                     //hard code employee first entry date
-                    var empf = (from x in ent.hr_md_emp_md0002 where x.landscape == "100" && x.emp_id == emp_id && x.movement_type == "01" select x.start_date).FirstOrDefault();
+                    var firstEntryDate = (from x in ent.hr_md_emp_md0002 where x.landscape == "100" && x.emp_id == emp_id && x.movement_type == "01" select x.start_date).FirstOrDefault();
                     // The first-entry date is the start of the employee's movement_type "01"
                     // record in landscape "100".
-                    var dayz = Converter.DateStrDB8ToDatetime(empf);
-                    var selisih = DateTime.Today - dayz;
+                    var firstEntryDay = Converter.DateStrDB8ToDatetime(firstEntryDate);
+                    var selisih = DateTime.Today - firstEntryDay;
 
                     // Exactly 365 days of service is still refused and 366 passes. Entry on
                     // 20230101 with today at 20240101 gives 365 days and is refused.
@@ -572,27 +572,27 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
 
                     var count = countQ.Count();
 
-                    var quota_type1 = (from t in ent.hr_md_emp_md0017
-                                       join q in quota_type on t.absencetype equals q
-                                       where t.emp_id == emp_id && t.start_deduction.CompareTo(begda) <= 0 &&
-                                             t.end_deduction.CompareTo(endda) >= 0 select t).FirstOrDefault();
+                    var current_quota = (from t in ent.hr_md_emp_md0017
+                                         join q in quota_type on t.absencetype equals q
+                                         where t.emp_id == emp_id && t.start_deduction.CompareTo(begda) <= 0 &&
+                                               t.end_deduction.CompareTo(endda) >= 0 select t).FirstOrDefault();
 
                     // Requires a quota row whose deduction window covers the whole absence
                     // whenever the flag is "Y".
-                    string original = quota_type1.original_quota.ToString();
-                    string remaining = quota_type1.remaining_quota.ToString();
+                    string original = current_quota.original_quota.ToString();
+                    string remaining = current_quota.remaining_quota.ToString();
 
                     if (quota_deduction == "1")
                     {
                         var cstdateny = Converter.DatetimeToDateStrDB8(BegDate8.AddYears(1));
                         var cedateny = Converter.DatetimeToDateStrDB8(EndDate8.AddYears(1));
 
-                        var quota_type2 = (from t in ent.hr_md_emp_md0017 join q in quota_type on t.absencetype equals q
-                                           where t.emp_id == emp_id && t.start_deduction.CompareTo(cstdateny) <= 0 && t.end_deduction.CompareTo(cedateny) >= 0 select t).FirstOrDefault();
-                        if (quota_type2 != null)
+                        var next_year_quota = (from t in ent.hr_md_emp_md0017 join q in quota_type on t.absencetype equals q
+                                               where t.emp_id == emp_id && t.start_deduction.CompareTo(cstdateny) <= 0 && t.end_deduction.CompareTo(cedateny) >= 0 select t).FirstOrDefault();
+                        if (next_year_quota != null)
                         {
-                            var original2 = quota_type2.original_quota.ToString();
-                            var remaining2 = quota_type2.remaining_quota.ToString();
+                            var original2 = next_year_quota.original_quota.ToString();
+                            var remaining2 = next_year_quota.remaining_quota.ToString();
 
                             // A remaining of "0" means this absence may have borrowed from next
                             // year, so the days go back to next year first, up to what was taken
@@ -607,18 +607,18 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                                 if (subtract > count)
                                 {
                                     var total2 = Convert.ToInt32(remaining2) + count;
-                                    quota_type2.remaining_quota = total2.ToString();
+                                    next_year_quota.remaining_quota = total2.ToString();
                                     ent.SaveChanges();
                                 }
                                 else if (subtract <= count)
                                 {
-                                    quota_type2.remaining_quota = (Convert.ToInt32(remaining2) + subtract).ToString();
+                                    next_year_quota.remaining_quota = (Convert.ToInt32(remaining2) + subtract).ToString();
                                     ent.SaveChanges();
 
                                     var total4 = count - subtract;
                                     // Assigned rather than added, which equals the sum only
                                     // because this branch requires the current remaining to be 0.
-                                    quota_type1.remaining_quota = total4.ToString();
+                                    current_quota.remaining_quota = total4.ToString();
                                     ent.SaveChanges();
                                 }
                             }
@@ -626,7 +626,7 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                             {
                                 // This absence borrowed nothing from next year, so its days go
                                 // back to the current year whatever next year's remaining is.
-                                quota_type1.remaining_quota = (Convert.ToInt32(quota_type1.remaining_quota) + count).ToString();
+                                current_quota.remaining_quota = (Convert.ToInt32(current_quota.remaining_quota) + count).ToString();
                                 ent.SaveChanges();
                             }
                         }
@@ -634,8 +634,8 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                         {
                             if (Convert.ToInt32(remaining) >= 0 && Convert.ToInt32(remaining) < Convert.ToInt32(original))
                             {
-                                var total = (Convert.ToInt32(quota_type1.remaining_quota) + count).ToString();
-                                quota_type1.remaining_quota = total;
+                                var total = (Convert.ToInt32(current_quota.remaining_quota) + count).ToString();
+                                current_quota.remaining_quota = total;
                                 ent.SaveChanges();
                             }
                         }
@@ -644,8 +644,8 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     {
                         if (Convert.ToInt32(remaining) >= 0 && (Convert.ToInt32(remaining) < Convert.ToInt32(original)))
                         {
-                            var total = (Convert.ToInt32(quota_type1.remaining_quota) + count).ToString();
-                            quota_type1.remaining_quota = total;
+                            var total = (Convert.ToInt32(current_quota.remaining_quota) + count).ToString();
+                            current_quota.remaining_quota = total;
                             ent.SaveChanges();
                         }
 
@@ -654,8 +654,8 @@ namespace SoldeVex.ZentaRa.Product.HR.SysData
                     {
                         if ((Convert.ToInt32(remaining) >= 0 && (Convert.ToInt32(remaining) < Convert.ToInt32(original))))
                         {
-                            var total = (Convert.ToInt32(quota_type1.remaining_quota) + count).ToString();
-                            quota_type1.remaining_quota = total;
+                            var total = (Convert.ToInt32(current_quota.remaining_quota) + count).ToString();
+                            current_quota.remaining_quota = total;
                             ent.SaveChanges();
                         }
                     }
